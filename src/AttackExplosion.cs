@@ -1,0 +1,49 @@
+using System;
+using UnityEngine;
+/// <summary>
+/// A short-lived explosion that spawns a meat effect 100 units higher after 0.2 seconds and then
+/// destroys itself.
+/// </summary>
+public class AttackExplosion : MonoBehaviour
+{
+    private float removeTime = 0.2f;
+
+    private bool delete;
+
+    public static bool isMute;
+
+    private void Start()
+    {
+        // The static isMute is read once at spawn, so changing it later does not affect explosions
+        // already playing.
+        base.GetComponent<AudioSource>().mute = isMute;
+        base.GetComponent<AudioSource>().Play();
+    }
+
+    private void Update()
+    {
+        this.removeTime -= Time.deltaTime;
+        // The delete flag prevents a second meat spawn if Update runs again before Destroy takes
+        // effect.
+        if (!this.delete && this.removeTime <= 0f)
+        {
+            base.enabled = false;
+            this.delete = true;
+            Vector3 vector = base.transform.localPosition;
+            vector.y += 100f;
+            MeatEffect meatEffect = MeatEffect.MakeMeat(base.transform.parent, vector);
+            meatEffect.MoveStart();
+            UnityEngine.Object.Destroy(base.gameObject);
+        }
+    }
+
+    public static void MakeExplosion(Transform parent, Vector3 position)
+    {
+        GameObject original = Resources.Load("Particles/AttackExplosion") as GameObject;
+        Transform transform = UnityEngine.Object.Instantiate(original).transform;
+        transform.parent = parent;
+        // The fixed local position ignores the position argument.
+        transform.localPosition = new Vector3(93f, 467f, 0f);
+        transform.localScale = new Vector3(168f, 168f, 1f);
+    }
+}

@@ -1,0 +1,29 @@
+/// <summary>
+/// Values number from zero in declaration order, so inserting one renumbers every later state.
+/// </summary>
+public enum GAME_STATE
+{
+	WAIT,
+	INIT_STONE,
+	START_COUNT,
+	WAIT_INPUT,
+	SWAP_STONE,
+	RESTORE_STONE,
+	CHECK_STAR_ITEM,
+	CHECK_CORSS_ITEM,
+	CHECK_BOMB_ITEM,
+	CHECK_STAR,
+	CHECK_CROSS,
+	CHECK_BOMB,
+	CHECK_3MATCH,
+	CHECK_MOVEABLE,
+	SPECIAL_ATTACK,
+	SHAKE_STONES,
+	REMOVE_STONE,
+	DROP_STONE,
+	MIX_STONE,
+	PAUSE,
+	LAST_ATTACK,
+	WAIT_LAST_ATTACK,
+	GAME_OVER
+}
