@@ -13,9 +13,14 @@ public class Tutorial : MonoBehaviour
 	public enum eSTATE
 	{
 		NONE,
+		IDLE = NONE,
+		STORY,
 		CONTROL,
 		FRUIT,
 		WEAPON,
+		FIRST_MONEY,
+		GOOUT_STORY,
+		END,
 		COMPLETE
 	}
 
@@ -246,7 +251,7 @@ public class Tutorial : MonoBehaviour
 	/// <summary>
 	/// 튜토리얼 텍스트를 설정하고 보여줍니다.
 	/// </summary>
-	public void Show(eSTATE _state, int _step, Action _callback)
+	public void Show(eSTATE _state, int _step, Action _callback = null)
 	{
 		Clear();
 

@@ -30,7 +30,7 @@ public class WeaponEffectManager : MonoBehaviour {
 	void Update () {
 		// Game over waits for the board to finish, for every effect child to be gone and for the
 		// final run to pass the screen.
-		if( StoneManager.GetInstance().State >= StoneManager.STATE.COMPLETE && this.transform.childCount == 0 && PlayerCharacter.mStateAttack >= 2 ){
+		if( StoneManager.GetInstance().State >= GAME_STATE.WAIT_LAST_ATTACK && this.transform.childCount == 0 && PlayerCharacter.mStateAttack >= 2 ){
 			StoneManager.GetInstance().GameOver();
 			this.enabled = false;
 		}

@@ -24,6 +24,8 @@ namespace GameData {
 		public int SlotCnt;		// 장착 슬롯 개수; 3개까지.
 		public Dictionary<int, WeaponData> Weapons = new Dictionary<int, WeaponData>();
 
+		public EquipSpWeaponData () {}
+
 		// 생성자
 		public EquipSpWeaponData ( InfoEquipWeapon[] _data ) {
 			if ( _data == null ) return;
