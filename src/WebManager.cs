@@ -16,7 +16,7 @@ using System.Collections.Generic;
 public sealed class WebManager : MonoBehaviour {
     #region Web URL
 
-    private readonly string ENDPOINT = "https://api-test.example";
+    private readonly string ENDPOINT = Environment.GetEnvironmentVariable("GAME_ENDPOINT") ?? "https://api-test.example";
 
     /// <summary>
     /// Declaration order matters: Post treats every value up to and including authorize as the

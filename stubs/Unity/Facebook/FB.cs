@@ -73,6 +73,7 @@ namespace Facebook.Unity
 			Result result = new Result();
 			if (graph == null)
 			{
+				AccessToken.CurrentAccessToken = null;
 				result.Error = "No Facebook account on this machine (FACEBOOK_GRAPH)";
 			}
 			else

@@ -591,7 +591,7 @@ namespace UnityEngine
 		/// Makes one object a type, each with its companions, as Unity would deserialize them in their
 		/// plainest form: every serialized GameObject or Component field left null gets a fresh child
 		/// of that type (arrays the length the table gives), except a field whose type is one of these
-		/// objects, an object above it, or an object kept across scenes, which points there.
+		/// objects, an object above it, or a game class kept across scenes, which points there.
 		/// </summary>
 		public static List<Component> MakeObjects(params Type[] _types)
 		{
@@ -671,7 +671,7 @@ namespace UnityEngine
 			if (_type != typeof(GameObject))
 			{
 				Component shared = _roots.Concat(_chain).FirstOrDefault(c => c.GetType() == _type);
-				if (shared == null && !_owner.gameObject.m_IsAsset)
+				if (shared == null && !_owner.gameObject.m_IsAsset && _type.Assembly != typeof(Engine).Assembly)
 				{
 					shared = mObjects.Where(g => g.m_Kept && !g.m_Destroyed).SelectMany(g => g.m_Components).FirstOrDefault(c => c.GetType() == _type);
 				}

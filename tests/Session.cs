@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// One test's game: the server stand-in on a free port, the settings pointing the game and the
+/// Facebook stand-in at it, and a fresh engine with the host's tables.
+/// </summary>
+public sealed class Session : IDisposable
+{
+	public readonly GameServer Server = GameServer.Start();
+
+	public Session()
+	{
+		Environment.SetEnvironmentVariable("GAME_ENDPOINT", Server.BaseUrl);
+		Environment.SetEnvironmentVariable("FACEBOOK_GRAPH", Path.Combine(AppContext.BaseDirectory, "GameServer", "facebook.json"));
+		Server.Clock = () => 1000000;
+		Host.Setup();
+	}
+
+	public void Dispose()
+	{
+		Server.Dispose();
+	}
+
+	/// <summary>Starts the game from its first scene and runs it until the scene's own Start ran.</summary>
+	public bool Start(string _until = "Main")
+	{
+		SceneManager.LoadScene(Host.BuildList[0]);
+		return RunTo(_until);
+	}
+
+	public bool RunTo(string _scene)
+	{
+		return Engine.RunUntil(() => Application.loadedLevelName == _scene && Time.frameCount > Loaded);
+	}
+
+	/// <summary>Loads a scene as the game would and runs it until its Start ran.</summary>
+	public bool Open(string _scene)
+	{
+		SceneManager.LoadScene(_scene);
+		return RunTo(_scene);
+	}
+
+	int Loaded
+	{
+		get
+		{
+			if (Application.loadedLevelName != mScene)
+			{
+				mScene = Application.loadedLevelName;
+				mLoadedAt = Time.frameCount;
+			}
+			return mLoadedAt;
+		}
+	}
+
+	string mScene;
+	int mLoadedAt;
+
+	/// <summary>Runs until a popup shows, and returns its text (null when none did).</summary>
+	public string WaitPopup()
+	{
+		Engine.RunUntil(() => Host.PopupText() != null, 300);
+		return Host.PopupText();
+	}
+
+	public void ClickPopup(string _button = "ClickOK")
+	{
+		Host.Tap(Host.Find<Popup>(), _button);
+	}
+}
