@@ -21,7 +21,7 @@ public static class Program
 			string scene = null, popup = null;
 			for (int frame = 0; frame < 3000; frame++)
 			{
-				Engine.Frame();
+				Host.Frame();
 				if (Application.loadedLevelName != scene)
 				{
 					scene = Application.loadedLevelName;
@@ -31,7 +31,7 @@ public static class Program
 				if (text != null && text != popup)
 				{
 					Console.WriteLine("popup: " + text);
-					if (!Engine.RunUntil(() => Host.PopupText() != text, 60))
+					if (!Host.RunUntil(() => Host.PopupText() != text, 60))
 					{
 						Console.WriteLine("stopped on a popup");
 						return 1;
@@ -40,7 +40,7 @@ public static class Program
 				popup = text;
 				if (scene == "Main" && Host.Find<MainManager>() != null && Engine.FindAll<MonsterButton>().Count > 0)
 				{
-					Engine.Frames(10);
+					Host.RunUntil(() => false, 10);
 					PrintMap();
 					return 0;
 				}

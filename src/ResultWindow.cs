@@ -4,6 +4,7 @@ using System.Collections;
 public class ResultWindow : MonoBehaviour
 {
 	public GameObject	mBestIcon	= null;
+	public NewScorePopup	newScorePopup;
 
 	public UILabel		lTotalScore;
 	public UILabel		lBestScore;
@@ -97,6 +98,7 @@ public class ResultWindow : MonoBehaviour
 		}
 		else {
 			mBestIcon.SetActive( true );
+			newScorePopup.Pop( stage_total_score );
 			StartCoroutine( UpdateScore( 0, stage_total_score, 0, _info.stage_score ) );
 		}
 	}

@@ -780,9 +780,6 @@ public class StoneManager : MonoBehaviour {
 		List<Stone> temp = null;
 		foreach (Stone stone in list)
 		{
-			// symbol is reset on every pass, so the first stone's symbol is only kept through the
-			// temp == null branch; after that, currentSymbol carries it.
-			symbol = Stone.SYMBOL.NOTHGING;
 			if (temp == null)
 			{
 				temp = new List<Stone>();

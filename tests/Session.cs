@@ -16,12 +16,16 @@ public sealed class Session : IDisposable
 		Environment.SetEnvironmentVariable("GAME_ENDPOINT", Server.BaseUrl);
 		Environment.SetEnvironmentVariable("FACEBOOK_GRAPH", Path.Combine(AppContext.BaseDirectory, "GameServer", "facebook.json"));
 		Server.Clock = () => 1000000;
+		UnityEngine.Random.InitState(7);
+		AppGameData.GUEST_LOGIN = false;
 		Host.Setup();
 	}
 
 	public void Dispose()
 	{
 		Server.Dispose();
+		// What the game's scripts threw while the engine ran them fails the test too.
+		Xunit.Assert.Empty(Engine.Errors);
 	}
 
 	/// <summary>Starts the game from its first scene and runs it until the scene's own Start ran.</summary>
@@ -33,7 +37,7 @@ public sealed class Session : IDisposable
 
 	public bool RunTo(string _scene)
 	{
-		return Engine.RunUntil(() => Application.loadedLevelName == _scene && Time.frameCount > Loaded);
+		return Host.RunUntil(() => Application.loadedLevelName == _scene && Time.frameCount > Loaded);
 	}
 
 	/// <summary>Loads a scene as the game would and runs it until its Start ran.</summary>
@@ -62,7 +66,7 @@ public sealed class Session : IDisposable
 	/// <summary>Runs until a popup shows, and returns its text (null when none did).</summary>
 	public string WaitPopup()
 	{
-		Engine.RunUntil(() => Host.PopupText() != null, 300);
+		Host.RunUntil(() => Host.PopupText() != null, 300);
 		return Host.PopupText();
 	}
 

@@ -20,7 +20,6 @@ public class StartTests
 			foreach (string id in new[] { "fb-1001", "fb-1002", "fb-1003", "fb-1004", "fb-1005" })
 				Assert.True(File.Exists(Path.Combine(PictureManager.DIR, id)), id);
 			Assert.NotNull(UserData.GetData("BOOSTER"));
-			Assert.Empty(Engine.Errors);
 		}
 	}
 

@@ -581,12 +581,13 @@ public sealed class GameServer : IDisposable
 		int[] scores;
 		try
 		{
-			scores = Str(_p, "scores").Split(',').Select(int.Parse).ToArray();
+			scores = Str(_p, "scores").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
 		}
 		catch (FormatException)
 		{
 			throw new Refused(400, "Bad scores");
 		}
+		if (scores.Length == 0) throw new Refused(400, "Bad scores");
 		int coin = Int(_p, "coin");
 		int beaten = scores.Length - 1;
 		string stage = Get(_u, "stage").ToString();

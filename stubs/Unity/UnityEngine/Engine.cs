@@ -104,13 +104,24 @@ namespace UnityEngine
 			return !_b.m_Destroyed && _b.m_Enabled && _b.m_Awoken && _b.gameObject.activeInHierarchy;
 		}
 
+		// Children come before their parents, so a parent's Start finds its children started.
+		static IEnumerable<GameObject> PostOrder(GameObject _go)
+		{
+			foreach (Transform t in _go.transform.m_Children.ToList())
+			{
+				foreach (GameObject g in PostOrder(t.gameObject)) yield return g;
+			}
+			yield return _go;
+		}
+
 		/// <summary>One frame: Start, FixedUpdate, Update, coroutines, then Destroy and scene loading.</summary>
 		public static void Frame()
 		{
 			Time.frameCount++;
 			Time.mTime += Time.deltaTime;
 
-			List<MonoBehaviour> list = mObjects.SelectMany(g => g.m_Components.OfType<MonoBehaviour>()).ToList();
+			List<MonoBehaviour> list = mObjects.Where(g => g.transform.parent == null).ToList().SelectMany(PostOrder)
+				.SelectMany(g => g.m_Components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour b in list)
 			{
 				if (Runnable(b) && !b.m_Started)
@@ -288,10 +299,16 @@ namespace UnityEngine
 			mSuspend++;
 		}
 
+		static int Depth(Transform _t)
+		{
+			return _t.parent == null ? 0 : Depth(_t.parent) + 1;
+		}
+
+		// Objects made together wake children first, as they start.
 		static void Resume()
 		{
 			if (--mSuspend > 0) return;
-			List<Behaviour> pending = mPending.ToList();
+			List<Behaviour> pending = mPending.OrderByDescending(b => Depth(b.transform)).ToList();
 			mPending.Clear();
 			foreach (Behaviour b in pending) Activate(b);
 		}
