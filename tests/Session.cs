@@ -63,10 +63,10 @@ public sealed class Session : IDisposable
 	string mScene;
 	int mLoadedAt;
 
-	/// <summary>Runs until a popup shows, and returns its text (null when none did).</summary>
-	public string WaitPopup()
+	/// <summary>Runs until a popup shows another text than _shown, and returns it (null when none did).</summary>
+	public string WaitPopup(string _shown = null)
 	{
-		Host.RunUntil(() => Host.PopupText() != null, 300);
+		Host.RunUntil(() => Host.PopupText() != null && Host.PopupText() != _shown, 300);
 		return Host.PopupText();
 	}
 
