@@ -152,8 +152,8 @@ public class StoneManager : MonoBehaviour {
             guiManager.TimeLimit += 5f;
         }
 
-        // Tutorial boards are used for the states after FRUIT, up to and including WEAPON.
-        if ( Tutorial.CURR_STATE >= Tutorial.eSTATE.FRUIT && Tutorial.CURR_STATE <= Tutorial.eSTATE.WEAPON && Tutorial.CURR_STATE != Tutorial.eSTATE.FRUIT)
+        // Tutorial boards are used for the CONTROL and WEAPON lessons, not for FRUIT's round.
+        if ( Tutorial.CURR_STATE >= Tutorial.eSTATE.CONTROL && Tutorial.CURR_STATE <= Tutorial.eSTATE.WEAPON && Tutorial.CURR_STATE != Tutorial.eSTATE.FRUIT)
         {
             mTutoState = eTUTORIAL_STATE.START;
         }

@@ -11,6 +11,12 @@ public class ShopTests
 		return Host.Find<ItemShopManager>();
 	}
 
+	static void Tap(BoosterButton _button)
+	{
+		Host.Tap(_button, "OnClick");
+		Host.RunUntil(() => false, 35);
+	}
+
 	static BoosterButton Booster(ItemShopManager _shop, Booster.eTYPE _type)
 	{
 		return _shop.boosterBtns[(int)_type];
@@ -58,15 +64,16 @@ public class ShopTests
 		{
 			ItemShopManager shop = OpenItemShop(game);
 			LevelDisplay level = shop.levelDisplay;
-			Host.Tap(Booster(shop, global::Booster.eTYPE.DOUBLE_BOMBS), "OnClick");
-			Host.Tap(Booster(shop, global::Booster.eTYPE.EASY_COMBO), "OnClick");
-			Assert.True(Host.RunUntil(() => level.Meat == 8000 - 1000 - 600, 120));
+			// The meat shown counts down to each new total over a second.
+			Tap(Booster(shop, global::Booster.eTYPE.DOUBLE_BOMBS));
+			Tap(Booster(shop, global::Booster.eTYPE.EASY_COMBO));
+			Assert.Equal(8000 - 1000 - 600, level.Meat);
 
 			// Checking every booster by hand checks ALL instead, at its own price.
-			foreach (BoosterButton b in shop.boosterBtns.Where(b => !b.Check).ToList()) Host.Tap(b, "OnClick");
+			foreach (BoosterButton b in shop.boosterBtns.Where(b => !b.Check).ToList()) Tap(b);
 			Assert.True(shop.boosterAllBtn.Check);
 			Assert.All(shop.boosterBtns, b => Assert.False(b.Check));
-			Assert.True(Host.RunUntil(() => level.Meat == 8000 - 5000, 120));
+			Assert.Equal(8000 - 5000, level.Meat);
 			Assert.Equal(5000, shop.boosterAllBtn.ComputeCost());
 		}
 	}

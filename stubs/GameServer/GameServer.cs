@@ -335,7 +335,8 @@ public sealed class GameServer : IDisposable
 		if (u == null)
 		{
 			u = Data["new_user"].DeepClone().AsObject();
-			u["user_id"] = u["auth_user_id"] = id;
+			u["user_id"] = id;
+			u["auth_user_id"] = id;
 			u["picture"] = "/picture/" + id;
 			u["life_update_at"] = Now();
 			Users[id] = u;

@@ -27,6 +27,7 @@ namespace UnityEngine
 		static readonly List<GameObject> mObjects = new List<GameObject>();
 		static readonly List<Object> mToDestroy = new List<Object>();
 		static readonly List<Coroutine> mCoroutines = new List<Coroutine>();
+		static readonly List<Action> mInput = new List<Action>();
 		static readonly List<Behaviour> mPending = new List<Behaviour>();
 		static readonly Dictionary<string, Object> mResources = new Dictionary<string, Object>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> mMethods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -67,6 +68,12 @@ namespace UnityEngine
 			Input.mKeysDown.Add(_key);
 		}
 
+		/// <summary>Runs during the next frame after the Update calls, as NGUI delivers a tap.</summary>
+		public static void InFrame(Action _input)
+		{
+			mInput.Add(_input);
+		}
+
 		public static void Mouse(bool _down, bool _up)
 		{
 			Input.mMouseDown = _down;
@@ -80,6 +87,7 @@ namespace UnityEngine
 			mObjects.Clear();
 			mToDestroy.Clear();
 			mCoroutines.Clear();
+			mInput.Clear();
 			mPending.Clear();
 			mResources.Clear();
 			mPendingScene = null;
@@ -132,6 +140,9 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour b in list) if (Runnable(b) && b.m_Started) Call(b, "FixedUpdate", null);
 			foreach (MonoBehaviour b in list) if (Runnable(b) && b.m_Started) Call(b, "Update", null);
+			List<Action> input = mInput.ToList();
+			mInput.Clear();
+			input.ForEach(a => a());
 			ResumeCoroutines();
 
 			Input.mKeysDown.Clear();
