@@ -56,8 +56,15 @@ public class FriendTests
 			Assert.False(Host.Field<BoxCollider>(rows[0], "mBtnCol").enabled);
 			Assert.Contains(game.Server.User("fb-1002")["inbox"].AsArray(), g => (string)g["from_user_id"] == "fb-1001" && (string)g["type"] == "life");
 
-			// Mina is cooling down now; with no one left the list says so.
+			// A friend who stopped taking gifts meanwhile: the server's refusal is shown as it says.
 			game.Server.User("fb-1003")["allow_gift"] = false;
+			rows[1].SendGift();
+			game.ClickPopup();
+			Assert.Equal("This friend takes no gifts", game.WaitPopup("Will you send an AXE to your friend?"));
+			game.ClickPopup();
+			Assert.True(Host.Find<HelpFriend>().enabled);
+
+			// Mina is cooling down now; with no one left the list says so.
 			game.Server.User("fb-1005")["allow_gift"] = false;
 			Assert.True(game.Open("Main"));
 			Host.Tap(Host.Find<MainManager>(), "SendAxeButton");

@@ -7,12 +7,8 @@ public class ResultTests
 	/// <summary>Plays a round from the item shop with one three-stone match, until its result shows.</summary>
 	static void PlayRound(Session _game)
 	{
-		Assert.True(_game.Start());
-		Assert.True(_game.Open("ItemShop"));
-		Host.Tap(Host.Find<ItemShopManager>(), "StartGame");
-		Assert.True(_game.RunTo("Game"));
-		StoneManager board = StoneManager.GetInstance();
-		Assert.True(Host.RunUntil(() => board.State == GAME_STATE.WAIT_INPUT, 600));
+		StoneManager board = _game.EnterRound();
+		Session.WaitInput(board);
 		Stone[][] stones = Host.Field<Stone[][]>(board, "stones");
 		stones[0][0].SetSymbol(Stone.SYMBOL.a);
 		stones[1][0].SetSymbol(Stone.SYMBOL.a);
@@ -83,7 +79,7 @@ public class ResultTests
 			Host.Tap(Host.Find<LoadManager>(), "ClickGuest");
 			Assert.True(game.RunTo("Game"));
 			StoneManager board = StoneManager.GetInstance();
-			Assert.True(Host.RunUntil(() => board.State == GAME_STATE.WAIT_INPUT, 600));
+			Session.WaitInput(board);
 			Assert.True(game.RunTo("Load"));
 			Assert.True(board == null);
 			Assert.Equal(requests, game.Server.Requests.Count);

@@ -13,21 +13,6 @@ public class RoundTests
 		return Host.Field<Stone[][]>(StoneManager.GetInstance(), "stones");
 	}
 
-	/// <summary>Plays from the item shop's start into a round.</summary>
-	static StoneManager EnterRound(Session _game)
-	{
-		Assert.True(_game.Start());
-		Assert.True(_game.Open("ItemShop"));
-		Host.Tap(Host.Find<ItemShopManager>(), "StartGame");
-		Assert.True(_game.RunTo("Game"));
-		return StoneManager.GetInstance();
-	}
-
-	static void WaitInput(StoneManager _board)
-	{
-		Assert.True(Host.RunUntil(() => _board.State == GAME_STATE.WAIT_INPUT, 600));
-	}
-
 	/// <summary>Gives the board's stones the symbols of PLAIN with the changes given as (x, y, symbol).</summary>
 	static void SetBoard(params (int x, int y, char s)[] _changes)
 	{
@@ -47,7 +32,7 @@ public class RoundTests
 		Stone[][] stones = Stones();
 		_board.controller.CmdSwap(stones[_ax][_ay], stones[_bx][_by]);
 		Host.Frame();
-		WaitInput(_board);
+		Session.WaitInput(_board);
 	}
 
 	[Fact]
@@ -55,11 +40,11 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
+			StoneManager board = game.EnterRound();
 			Assert.Equal("play", game.Server.Requests.Last());
 			Assert.True(Host.RunUntil(() => board.State == GAME_STATE.START_COUNT, 60));
 			Assert.True((bool)Host.Find<StartCounter>().GetComponent<Animator>().parameters["start"]);
-			WaitInput(board);
+			Session.WaitInput(board);
 			Assert.Equal(49, Stones().SelectMany(c => c).Count(s => s != null));
 			Monster monster = MonsterManager.CurrentMonster;
 			Assert.Equal(AppGameData.ENEMY_INFO[0].hp, monster.Hp);
@@ -99,8 +84,8 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
-			WaitInput(board);
+			StoneManager board = game.EnterRound();
+			Session.WaitInput(board);
 
 			// Five in a row make a star of the stone moved in; the column of three through it is left.
 			SetBoard((1, 3, 'a'), (3, 3, 'a'), (4, 3, 'a'), (2, 1, 'a'), (2, 4, 'a'));
@@ -139,8 +124,8 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
-			WaitInput(board);
+			StoneManager board = game.EnterRound();
+			Session.WaitInput(board);
 
 			// Clearing a's in the bottom row drops c, b and b beside the b at (3, 0).
 			SetBoard((1, 0, 'a'), (2, 0, 'b'), (3, 0, 'b'), (1, 1, 'b'), (2, 1, 'a'));
@@ -156,8 +141,8 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
-			WaitInput(board);
+			StoneManager board = game.EnterRound();
+			Session.WaitInput(board);
 			Monster first = MonsterManager.CurrentMonster;
 			first.Hp = 100;
 			SpecialWeapon weapon = Host.Field<SpecialWeapon>(SpecialWeapons.GetInstance(), "curWeapon");
@@ -179,8 +164,8 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
-			WaitInput(board);
+			StoneManager board = game.EnterRound();
+			Session.WaitInput(board);
 			Stone bomb = Stones()[3][3];
 			bomb.MakeBomb();
 			GUIManager.GetInstance().TimeLimit = 0.05f;
@@ -198,8 +183,8 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
-			WaitInput(board);
+			StoneManager board = game.EnterRound();
+			Session.WaitInput(board);
 
 			// A cross clears its row and column, a star the 5x5 square around it, and a bomb every
 			// stone of one symbol.
@@ -227,7 +212,7 @@ public class RoundTests
 				List<Stone> before = stones.SelectMany(c => c).ToList();
 				board.controller.CmdSwap(special, null);
 				Assert.True(Host.RunUntil(() => board.State != GAME_STATE.WAIT_INPUT, 60));
-				WaitInput(board);
+				Session.WaitInput(board);
 				Assert.All(hit, s => Assert.True(s == null, kind));
 				if (kind == "bomb")
 				{
@@ -243,9 +228,7 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			Assert.True(game.Start());
-			Assert.True(game.Open("ItemShop"));
-			ItemShopManager shop = Host.Find<ItemShopManager>();
+			ItemShopManager shop = game.OpenItemShop();
 			Host.Tap(shop.boosterAllBtn, "OnClick");
 			Host.Tap(shop, "StartGame");
 			Assert.True(game.RunTo("Game"));
@@ -257,7 +240,7 @@ public class RoundTests
 			Assert.True(friend.gameObject.activeSelf);
 			Assert.Equal("w_12", friend.mWeapon.spriteName);
 			Host.Tap(friend, "ClickOK");
-			WaitInput(board);
+			Session.WaitInput(board);
 			Assert.Contains(Host.Field<List<GameData.WeaponData>>(SpecialWeapons.GetInstance(), "weaponDataList"), w => w.No == 12);
 
 			GUIManager gui = GUIManager.GetInstance();
@@ -284,8 +267,8 @@ public class RoundTests
 	{
 		using (Session game = new Session())
 		{
-			StoneManager board = EnterRound(game);
-			WaitInput(board);
+			StoneManager board = game.EnterRound();
+			Session.WaitInput(board);
 			Engine.PressKey(KeyCode.Escape);
 			Host.Frame();
 			Host.Find<PausePopup>().Retry();

@@ -63,6 +63,28 @@ public sealed class Session : IDisposable
 	string mScene;
 	int mLoadedAt;
 
+	/// <summary>Signs in and opens the item shop.</summary>
+	public ItemShopManager OpenItemShop()
+	{
+		Xunit.Assert.True(Start());
+		Xunit.Assert.True(Open("ItemShop"));
+		return Host.Find<ItemShopManager>();
+	}
+
+	/// <summary>Starts a round from the item shop, as its start button does.</summary>
+	public StoneManager EnterRound()
+	{
+		Host.Tap(OpenItemShop(), "StartGame");
+		Xunit.Assert.True(RunTo("Game"));
+		return StoneManager.GetInstance();
+	}
+
+	/// <summary>Runs the round until the board takes input.</summary>
+	public static void WaitInput(StoneManager _board)
+	{
+		Xunit.Assert.True(Host.RunUntil(() => _board.State == GAME_STATE.WAIT_INPUT, 600));
+	}
+
 	/// <summary>Runs until a popup shows another text than _shown, and returns it (null when none did).</summary>
 	public string WaitPopup(string _shown = null)
 	{

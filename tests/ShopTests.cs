@@ -4,13 +4,6 @@ using Xunit;
 
 public class ShopTests
 {
-	static ItemShopManager OpenItemShop(Session _game)
-	{
-		Assert.True(_game.Start());
-		Assert.True(_game.Open("ItemShop"));
-		return Host.Find<ItemShopManager>();
-	}
-
 	static void Tap(BoosterButton _button)
 	{
 		Host.Tap(_button, "OnClick");
@@ -27,7 +20,7 @@ public class ShopTests
 	{
 		using (Session game = new Session())
 		{
-			ItemShopManager shop = OpenItemShop(game);
+			ItemShopManager shop = game.OpenItemShop();
 			LevelDisplay level = shop.levelDisplay;
 			Assert.Equal("1,500", Booster(shop, global::Booster.eTYPE.FINAL_ATTACK).lCost.text);
 			Assert.Equal("FREE", Booster(shop, global::Booster.eTYPE.TIME_BOOST).lCost.text);
@@ -62,7 +55,7 @@ public class ShopTests
 	{
 		using (Session game = new Session())
 		{
-			ItemShopManager shop = OpenItemShop(game);
+			ItemShopManager shop = game.OpenItemShop();
 			LevelDisplay level = shop.levelDisplay;
 			// The meat shown counts down to each new total over a second.
 			Tap(Booster(shop, global::Booster.eTYPE.DOUBLE_BOMBS));
@@ -86,7 +79,7 @@ public class ShopTests
 			game.Server.User("fb-1001")["coin"] = 1000;
 			game.Server.User("fb-1001")["life"] = 0;
 			game.Server.User("fb-1001")["life_update_at"] = 1000000;
-			ItemShopManager shop = OpenItemShop(game);
+			ItemShopManager shop = game.OpenItemShop();
 
 			BoosterButton attack = Booster(shop, global::Booster.eTYPE.FINAL_ATTACK);
 			Host.Tap(attack, "OnClick");
@@ -116,7 +109,7 @@ public class ShopTests
 		using (Session game = new Session())
 		{
 			game.Server.User("fb-1001")["fruits"] = 50;
-			ItemShopManager shop = OpenItemShop(game);
+			ItemShopManager shop = game.OpenItemShop();
 			Assert.Equal("(50/50)", shop.lFruitState.text);
 			shop.UpgradeFruit();
 			Assert.Equal("This level is MAX!", Host.PopupText());

@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		internal static bool BuildingAsset;
 
-		public static IReadOnlyList<GameObject> Objects { get { return mObjects; } }
-
 		public static void SetBuildList(params string[] _scenes)
 		{
 			mBuildList = _scenes;
@@ -477,7 +475,8 @@ namespace UnityEngine
 
 		internal static void LoadScene(string _name)
 		{
-			mPendingScene = _name;
+			if (_name == null) Error("LoadScene: no such scene in the build list");
+			else mPendingScene = _name;
 		}
 
 		static void DoLoad()
