@@ -43,8 +43,7 @@ public class FriendTests
 		using (Session game = new Session())
 		{
 			Assert.True(game.Start());
-			Host.Tap(Host.Find<MainManager>(), "SendAxeButton");
-			Assert.True(game.RunTo("HelpFriends"));
+			Assert.True(game.FromMap("SendAxeButton", "HelpFriends"));
 
 			// Sora takes no gifts, so is not listed.
 			GameHelpItem[] rows = Rows<GameHelpItem>("mUIGrid", Host.Find<HelpFriend>());
@@ -66,9 +65,7 @@ public class FriendTests
 
 			// Mina is cooling down now; with no one left the list says so.
 			game.Server.User("fb-1005")["allow_gift"] = false;
-			Assert.True(game.Open("Main"));
-			Host.Tap(Host.Find<MainManager>(), "SendAxeButton");
-			Assert.True(game.RunTo("HelpFriends"));
+			Assert.True(game.FromMap("SendAxeButton", "HelpFriends"));
 			Assert.Empty(Rows<GameHelpItem>("mUIGrid", Host.Find<HelpFriend>()));
 			Assert.Equal("There are no friends to display.", Host.Field<UILabel>(Host.Find<HelpFriend>(), "mEmptyLabel").text);
 		}
@@ -80,8 +77,7 @@ public class FriendTests
 		using (Session game = new Session())
 		{
 			Assert.True(game.Start());
-			Host.Tap(Host.Find<MainManager>(), "MessageButton");
-			Assert.True(game.RunTo("MessageBox"));
+			Assert.True(game.FromMap("MessageButton", "MessageBox"));
 			MessageBoxManager box = Host.Find<MessageBoxManager>();
 			MessageItem[] rows = Rows<MessageItem>("mUIGrid", box);
 			Assert.Equal(new[] { "Mina", "Administrator" }, rows.Select(r => r.mUserName.text));
@@ -98,9 +94,7 @@ public class FriendTests
 			Assert.Empty(game.Server.User("fb-1001")["inbox"].AsArray());
 
 			// An empty inbox says so, with nothing to take.
-			Assert.True(game.Open("Main"));
-			Host.Tap(Host.Find<MainManager>(), "MessageButton");
-			Assert.True(game.RunTo("MessageBox"));
+			Assert.True(game.FromMap("MessageButton", "MessageBox"));
 			box = Host.Find<MessageBoxManager>();
 			Assert.Equal("There are no messages to display.", box.mNoMSG.text);
 			Assert.False(box.mGetAllBtnBoxCollider.enabled);
@@ -113,8 +107,7 @@ public class FriendTests
 		using (Session game = new Session())
 		{
 			Assert.True(game.Start());
-			Host.Tap(Host.Find<MainManager>(), "InviteButton");
-			Assert.True(game.RunTo("Invite"));
+			Assert.True(game.FromMap("InviteButton", "Invite"));
 			InviteFriendsManager invite = Host.Find<InviteFriendsManager>();
 			InviteFriendsListItem[] rows = Rows<InviteFriendsListItem>("mUIGrid", invite);
 			Assert.Equal(new[] { "Ana", "Ben", "Cleo" }, rows.Select(r => r.FBFriends.text));
@@ -126,9 +119,7 @@ public class FriendTests
 			Assert.Equal(1, AppGameData.mInfoUser.total_invite_count);
 			Assert.Equal(new[] { "Ben", "Cleo" }, Rows<InviteFriendsListItem>("mUIGrid", invite).Select(r => r.FBFriends.text));
 
-			Assert.True(game.Open("Main"));
-			Host.Tap(Host.Find<MainManager>(), "InviteButton");
-			Assert.True(game.RunTo("Invite"));
+			Assert.True(game.FromMap("InviteButton", "Invite"));
 			Assert.Equal(new[] { "Ben", "Cleo" }, Rows<InviteFriendsListItem>("mUIGrid", Host.Find<InviteFriendsManager>()).Select(r => r.FBFriends.text));
 		}
 	}
@@ -139,8 +130,7 @@ public class FriendTests
 		using (Session game = new Session())
 		{
 			Assert.True(game.Start());
-			Host.Tap(Host.Find<MainManager>(), "SettingButton");
-			Assert.True(game.RunTo("Setting"));
+			Assert.True(game.FromMap("SettingButton", "Setting"));
 			SettingManager settings = Host.Find<SettingManager>();
 			Assert.Equal("GAME VERSION : ", Host.Field<UILabel>(settings, "mVersion").text);
 

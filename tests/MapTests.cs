@@ -31,9 +31,7 @@ public class MapTests
 				"ReadyButton", "ItemShop", "ShopButton", "WeaponShop", "SettingButton", "Setting" };
 			for (int i = 0; i < buttons.Length; i += 2)
 			{
-				Assert.True(game.Open("Main"));
-				Host.Tap(Host.Find<MainManager>(), buttons[i]);
-				Assert.True(game.RunTo(buttons[i + 1]), buttons[i]);
+				Assert.True(game.FromMap(buttons[i], buttons[i + 1]), buttons[i]);
 			}
 			Assert.Equal(new[] { "game_friends", "rank", "inbox", "invited_friends" }, game.Server.Requests.Skip(5).Take(4));
 

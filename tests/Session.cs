@@ -63,6 +63,14 @@ public sealed class Session : IDisposable
 	string mScene;
 	int mLoadedAt;
 
+	/// <summary>Taps a button of the stage map, opening the map first when elsewhere, and runs to its screen.</summary>
+	public bool FromMap(string _button, string _scene)
+	{
+		if (Application.loadedLevelName != "Main") Xunit.Assert.True(Open("Main"));
+		Host.Tap(Host.Find<MainManager>(), _button);
+		return RunTo(_scene);
+	}
+
 	/// <summary>Signs in and opens the item shop.</summary>
 	public ItemShopManager OpenItemShop()
 	{
