@@ -40,7 +40,7 @@ public static class Program
 				popup = text;
 				if (scene == "Main" && Host.Find<MainManager>() != null && Engine.FindAll<MonsterButton>().Count > 0)
 				{
-					Host.RunUntil(() => false, 10);
+					Host.Frames(10);
 					PrintMap();
 					return 0;
 				}

@@ -26,7 +26,7 @@ public class FriendTests
 			Assert.Equal(new[] { "Mina", "Hunter", "Jun", "Sora" }, rows.Select(r => r.lName.text));
 			Assert.Equal(new[] { "12,400", "9,000", "7,600", "NO SCORE" }, rows.Select(r => r.lScore.text));
 			Assert.Equal(new[] { "ranking_medal01", "4" }, new[] { rows[0].sRank.spriteName, rows[3].lRank.text });
-			Host.RunUntil(() => false, 5);
+			Host.Frames(5);
 			Assert.Equal("fb-1001", rows[1].tPic.mainTexture.name);
 
 			// On stage 2 the player, now on stage 4, is left out though a score is recorded there.

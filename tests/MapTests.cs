@@ -18,7 +18,7 @@ public class MapTests
 
 			// Stage 2 has one friend; stage 4 has the player and three friends, of whom the first two
 			// are drawn behind the player.
-			Engine.Frames(5);
+			Host.Frames(5);
 			Transform pictures = Host.Field<Transform>(main, "mGroupPic");
 			Assert.Equal(new[] { "fb-1005", "fb-1003", "fb-1002", "fb-1001" },
 				Enumerable.Range(0, pictures.childCount).Select(i => pictures.GetChild(i).GetComponent<UITexture>().mainTexture.name));
@@ -59,7 +59,7 @@ public class MapTests
 			Assert.Equal("0:10", axes.label.text);
 			Assert.Equal(4, axes.axeImgs.Count(a => a.gameObject.activeSelf));
 
-			Engine.Frames(11 * 30);
+			Host.Frames(11 * 30);
 			Assert.Equal(5, AxeTimer.Count);
 			Assert.Equal("5", axes.label.text);
 			Assert.Equal(5, axes.axeImgs.Count(a => a.gameObject.activeSelf));

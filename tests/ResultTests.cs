@@ -30,7 +30,7 @@ public class ResultTests
 			InfoGameResult info = AppGameData.mInfoGameResult;
 			Assert.True(info.stage_score > 0 && info.levelup);
 
-			Host.RunUntil(() => false, 60);
+			Host.Frames(60);
 			ResultWindow window = result.resultWindow;
 			Assert.True(window.gameObject.activeSelf);
 			Assert.Equal(info.stage_score.ToString("#,##0"), window.lGameScore.text);

@@ -58,7 +58,7 @@ public class RoundTests
 			Assert.All(row, s => Assert.True(s == null));
 			Assert.Equal(49, Stones().SelectMany(c => c).Count(s => s != null));
 			Assert.True(GUIManager.GetInstance().Score > 0);
-			Host.RunUntil(() => false, 30);
+			Host.Frames(30);
 			Assert.True(monster == null);
 			Assert.Equal(2, MonsterManager.CurrentMonster.GetData().No);
 			Assert.Equal(1, MonsterManager.GetInstance().GetDeathCount());

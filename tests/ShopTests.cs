@@ -7,7 +7,7 @@ public class ShopTests
 	static void Tap(BoosterButton _button)
 	{
 		Host.Tap(_button, "OnClick");
-		Host.RunUntil(() => false, 35);
+		Host.Frames(35);
 	}
 
 	static BoosterButton Booster(ItemShopManager _shop, Booster.eTYPE _type)

@@ -16,6 +16,14 @@ public class TutorialTests
 		Host.Tap(Shown(_state, _step), "ClickOK");
 	}
 
+	/// <summary>Runs the round to its result, whose ready button leads on to _next.</summary>
+	static void Ready(Session _game, string _next)
+	{
+		Assert.True(_game.RunTo("GameResult"));
+		Host.Tap(Host.Find<GameResultManager>(), "ClickReady");
+		Assert.True(_game.RunTo(_next));
+	}
+
 	[Fact]
 	public void NewPlayerLearnsToPlayToUpgradeAndToUseAWeapon()
 	{
@@ -37,15 +45,13 @@ public class TutorialTests
 			Stone other = new[] { STONE_DIR.UP, STONE_DIR.DOWN, STONE_DIR.LEFT, STONE_DIR.RIGHT }
 				.Select(d => board.GetAdjoinStone(hint[0], d)).First(s => s != null && s != hint[1]);
 			board.controller.CmdSwap(other, hint[0]);
-			Host.RunUntil(() => false, 10);
+			Host.Frames(10);
 			Assert.Equal(StoneManager.eTUTORIAL_STATE.WAIT_FOR_DRAG, board.mTutoState);
 			board.controller.CmdSwap(hint[0], hint[1]);
 			Ok(Tutorial.eSTATE.CONTROL, 2);
 			Ok(Tutorial.eSTATE.CONTROL, 3);
 			Assert.Equal(StoneManager.eTUTORIAL_STATE.NONE, board.mTutoState);
-			Assert.True(game.RunTo("GameResult"));
-			Host.Tap(Host.Find<GameResultManager>(), "ClickReady");
-			Assert.True(game.RunTo("Main"));
+			Ready(game, "Main");
 			Assert.Equal(1, AppGameData.mInfoUser.tutorial_step);
 
 			// FRUIT: to the item shop, upgrade the fruit, then start.
@@ -59,9 +65,7 @@ public class TutorialTests
 			Assert.Equal(2, UserData.FruitLevel);
 			Ok(Tutorial.eSTATE.FRUIT, 3);
 			Assert.True(game.RunTo("Game"));
-			Assert.True(game.RunTo("GameResult"));
-			Host.Tap(Host.Find<GameResultManager>(), "ClickReady");
-			Assert.True(game.RunTo("Main"));
+			Ready(game, "Main");
 
 			// WEAPON: through the item shop to the weapon shop, a free draw, equip, then a round in
 			// which the weapon's use ends the tutorial.
@@ -88,9 +92,7 @@ public class TutorialTests
 			board.controller.CmdSwap(hint[0], hint[1]);
 			Ok(Tutorial.eSTATE.WEAPON, 9);
 			Assert.Equal(Tutorial.eSTATE.COMPLETE, Tutorial.CURR_STATE);
-			Assert.True(game.RunTo("GameResult"));
-			Host.Tap(Host.Find<GameResultManager>(), "ClickReady");
-			Assert.True(game.RunTo("ItemShop"));
+			Ready(game, "ItemShop");
 			Assert.Equal(2, AppGameData.mInfoUser.tutorial_step);
 			Assert.True(Tutorial.IsComplete);
 		}

@@ -149,22 +149,6 @@ namespace UnityEngine
 			if (mPendingScene != null) DoLoad();
 		}
 
-		public static void Frames(int _count)
-		{
-			for (int i = 0; i < _count; i++) Frame();
-		}
-
-		/// <summary>Runs frames until the condition holds; false when it never did within the frames given.</summary>
-		public static bool RunUntil(Func<bool> _condition, int _maxFrames = 3000)
-		{
-			for (int i = 0; i < _maxFrames; i++)
-			{
-				if (_condition()) return true;
-				Frame();
-			}
-			return _condition();
-		}
-
 		#endregion
 
 		#region Messages
