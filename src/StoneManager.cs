@@ -1224,11 +1224,9 @@ public class StoneManager : MonoBehaviour {
 		{
 			switch (stone.GetSpecialSymbol())
 			{
-				// The labels do not match the handlers: BOMB runs UseStar (clear one symbol), and
-				// STAR runs UseBomb2 (the 5×5 blast).
 				case Stone.S_SYMBOL.BOMB:
                     comboTimeCheck = 0;
-                    UseStar(stone);
+                    UseBomb2(stone);
                     break;
 				case Stone.S_SYMBOL.CROSS:
                     comboTimeCheck = 0;
@@ -1236,7 +1234,7 @@ public class StoneManager : MonoBehaviour {
                     break;
 				case Stone.S_SYMBOL.STAR:
                     comboTimeCheck = 0;
-                    UseBomb2(stone);
+                    UseStar(stone);
                     break;
 				default:
 					controller.SetEnabled(true);

@@ -186,9 +186,9 @@ public class RoundTests
 			StoneManager board = game.EnterRound();
 			Session.WaitInput(board);
 
-			// A cross clears its row and column, a star the 5x5 square around it, and a bomb every
+			// A cross clears its row and column, a bomb the 5x5 square around it, and a star every
 			// stone of one symbol.
-			foreach (string kind in new[] { "cross", "star", "bomb" })
+			foreach (string kind in new[] { "cross", "bomb", "star" })
 			{
 				SetBoard();
 				Stone[][] stones = Stones();
@@ -199,14 +199,14 @@ public class RoundTests
 					special.MakeCross();
 					hit = Enumerable.Range(0, 7).SelectMany(i => new[] { stones[i][3], stones[3][i] }).ToList();
 				}
-				else if (kind == "star")
+				else if (kind == "bomb")
 				{
-					special.MakeStar();
+					special.MakeBomb();
 					hit = Enumerable.Range(1, 5).SelectMany(x => Enumerable.Range(1, 5).Select(y => stones[x][y])).ToList();
 				}
 				else
 				{
-					special.MakeBomb();
+					special.MakeStar();
 					hit = new List<Stone> { special };
 				}
 				List<Stone> before = stones.SelectMany(c => c).ToList();
@@ -214,7 +214,7 @@ public class RoundTests
 				Assert.True(Host.RunUntil(() => board.State != GAME_STATE.WAIT_INPUT, 60));
 				Session.WaitInput(board);
 				Assert.All(hit, s => Assert.True(s == null, kind));
-				if (kind == "bomb")
+				if (kind == "star")
 				{
 					IGrouping<Stone.SYMBOL, Stone>[] gone = before.Where(s => s == null && s != (object)special).GroupBy(s => s.GetSymbol()).ToArray();
 					Assert.Contains(gone, g => g.Count() == before.Count(s => (object)s != special && s.GetSymbol() == g.Key));
