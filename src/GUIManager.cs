@@ -132,7 +132,6 @@ public class GUIManager : MonoBehaviour {
     public void ShowStoneScore(Position position, int score)
     {
         stoneScoreManager.ShowStoneScore(position, score);
-        Score += score;
     }
 
     public void ShowCrossEffect(Position position)

@@ -54,10 +54,15 @@ public class RoundTests
 			monster.Hp = 2 * UserData.FruitDamage;
 			SetBoard((1, 0, 'a'), (2, 1, 'a'));
 			Stone[] row = { Stones()[0][0], Stones()[1][0], Stones()[2][1] };
-			Swap(board, 2, 0, 2, 1);
+			GUIManager gui = GUIManager.GetInstance();
+			board.controller.CmdSwap(Stones()[2][0], Stones()[2][1]);
+			// The removed stones raise the score by their own scores, once, besides the score of the
+			// dinosaur their fruits beat, and before any combo bonus.
+			Assert.True(Host.RunUntil(() => gui.Score > 0, 60));
+			Assert.Equal(row.Sum(s => Host.Field<int>(s, "score")) + MonsterManager.GetInstance().GetDeathCount() * AppGameData.ENEMY_INFO[0].score, gui.Score);
+			Session.WaitInput(board);
 			Assert.All(row, s => Assert.True(s == null));
 			Assert.Equal(49, Stones().SelectMany(c => c).Count(s => s != null));
-			Assert.True(GUIManager.GetInstance().Score > 0);
 			Host.Frames(30);
 			Assert.True(monster == null);
 			Assert.Equal(2, MonsterManager.CurrentMonster.GetData().No);
