@@ -62,7 +62,7 @@ public class WeaponPanel : MonoBehaviour {
             string weaponId = AppGameData.mInfoUser.weapons[i].weapon_id;
             mEquipWeaponSprite[i].spriteName = "wp_" + weaponId;
             mEquipWeaponSprite[i].MakePixelPerfect();
-            mEquipGradeSprite[i].spriteName = "itemshop_medal0" + InfoWeaponData.GetGrade(int.Parse(weaponId) - 1);
+            mEquipGradeSprite[i].spriteName = "itemshop_medal0" + (System.Array.IndexOf(new[] { "GOLD", "SILVER", "BRONZE" }, InfoWeaponData.GetGrade(int.Parse(weaponId) - 1)) + 1);
         }
 
         cnt = AppGameData.mInfoUser.slot;

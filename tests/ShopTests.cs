@@ -131,7 +131,8 @@ public class ShopTests
 			Assert.Equal(new[] { "wp_1s", "wp_2", "wp_5", "x2" }, new[] { items[0].WeaponSprite, items[1].WeaponSprite, items[4].WeaponSprite, items[4].weaponCurL.text });
 			Assert.True(items[1].sprite_check.activeSelf);
 			UISprite[] slots = Host.Field<UISprite[]>(panel, "mEquipWeaponSprite");
-			Assert.Equal("wp_2", slots[0].spriteName);
+			// The equipped weapon's medal is named as in the item shop: bronze is 03.
+			Assert.Equal(new[] { "wp_2", "itemshop_medal03" }, new[] { slots[0].spriteName, Host.Field<UISprite[]>(panel, "mEquipGradeSprite")[0].spriteName });
 
 			// An owned weapon's details.
 			Host.Tap(items[4], "OnClick");
