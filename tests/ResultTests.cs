@@ -82,7 +82,10 @@ public class ResultTests
 			Session.WaitInput(board);
 			Assert.True(game.RunTo("Load"));
 			Assert.True(board == null);
-			Assert.Equal(requests, game.Server.Requests.Count);
+			// Load asks the server again up to its login popup, when nothing is in flight: the round
+			// itself sent nothing, no play and no record.
+			Assert.NotNull(game.WaitPopup());
+			Assert.Equal(game.Server.Requests.Take(requests), game.Server.Requests.Skip(requests));
 		}
 	}
 }
