@@ -396,6 +396,7 @@ public class Stone : MonoBehaviour
 	{
 		if( this.isMultiply )
 		{
+			this.isMultiply = false;
 			// The board multiplier jumps to this stone's value when that is higher, otherwise it
 			// only goes up by one; e.g. board x2 and stone x5 gives x5, board x5 and stone x3
 			// gives x6.
@@ -685,11 +686,8 @@ public class Stone : MonoBehaviour
 	
 	public void Destroy()
 	{		
+		// Update destroys the object once the removal sound has finished.
 		this.state = STATE.DESTROY;
-		
-		// Unity destroys the object only at the end of the frame, so the collider can still be
-		// turned off after this call.
-		Destroy( this.gameObject );
 		
 		this.GetComponent<Collider>().enabled = false;
 	}

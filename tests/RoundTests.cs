@@ -99,12 +99,16 @@ public class RoundTests
 			Assert.Equal(Stone.S_SYMBOL.STAR, moved.GetSpecialSymbol());
 			Assert.True(column != null);
 
-			// A column of three meeting a row of three makes a cross where they meet.
+			// A column of three meeting a row of three makes a cross where they meet; a multiplier
+			// the stone carried is spent then, and leaves it.
 			SetBoard((1, 0, 'a'), (3, 0, 'a'), (2, 1, 'a'));
 			moved = Stones()[3][0];
+			moved.MakeMultiPly(GUIManager.GetInstance().Multiply + 1);
 			Swap(board, 2, 0, 3, 0);
 			Assert.True(moved.IsSpecial());
 			Assert.Equal(Stone.S_SYMBOL.CROSS, moved.GetSpecialSymbol());
+			Assert.False(moved.IsMultiply());
+			Assert.False(moved.label.gameObject.activeSelf);
 
 			// Four in a row make a bomb.
 			SetBoard((1, 0, 'a'), (3, 0, 'a'), (2, 1, 'a'));
@@ -217,8 +221,14 @@ public class RoundTests
 				List<Stone> before = stones.SelectMany(c => c).ToList();
 				board.controller.CmdSwap(special, null);
 				Assert.True(Host.RunUntil(() => board.State != GAME_STATE.WAIT_INPUT, 60));
+				if (kind == "cross")
+				{
+					// The used stone is off the board at once but stays until its sound has played.
+					Assert.True(Host.RunUntil(() => Stones().All(c => !c.Contains(special)), 60));
+					Assert.True(special != null && special.GetComponent<AudioSource>().isPlaying);
+				}
 				Session.WaitInput(board);
-				Assert.All(hit, s => Assert.True(s == null, kind));
+				Assert.True(Host.RunUntil(() => hit.All(s => s == null), 60), kind);
 				if (kind == "star")
 				{
 					IGrouping<Stone.SYMBOL, Stone>[] gone = before.Where(s => s == null && s != (object)special).GroupBy(s => s.GetSymbol()).ToArray();

@@ -14,10 +14,12 @@ namespace UnityEngine
 		public bool mute;
 		public AudioClip clip;
 		public AudioClip lastOneShot;
-		public bool isPlaying { get; private set; }
+		// Clips are blank placeholders, each a second long.
+		double mEnd;
+		public bool isPlaying { get { return Time.mTime < mEnd; } }
 
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { mEnd = clip != null ? Time.mTime + 1 : 0; }
+		public void Stop() { mEnd = 0; }
 		public void PlayOneShot(AudioClip _clip) { lastOneShot = _clip; }
 	}
 
