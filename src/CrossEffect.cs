@@ -10,7 +10,7 @@ public class CrossEffect : MonoBehaviour {
 	private float lifeTime = 0.3f;
 
 	/// <summary>
-	/// The arms stretch across an 8-cell board, 90 units per cell, measured from this cell's
+	/// The arms stretch across a 7-cell board, 90 units per cell, measured from this cell's
 	/// centre. For X = 2 the left arm is 225 and the right arm is 405.
 	/// </summary>
 	public void SetPosition(Position position){

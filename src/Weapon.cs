@@ -102,7 +102,7 @@ public class Weapon : MonoBehaviour
 
 	public float GetValue(float a, float b, float c)
 	{
-		return (-b - Mathf.Sqrt(Mathf.Pow(b, 2f) - 4f * a * c)) / 2f * a;
+		return (-b - Mathf.Sqrt(Mathf.Pow(b, 2f) - 4f * a * c)) / (2f * a);
 	}
 
 	private void Attack()
