@@ -172,6 +172,8 @@ public class WeaponPanel : MonoBehaviour {
         Popup.Close();
 
         UpdateSlot();
+
+        enabled = true;
     }
 
     public void ClickItem(WeaponItem _data) {

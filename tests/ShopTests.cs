@@ -153,6 +153,7 @@ public class ShopTests
 			game.ClickPopup();
 			Assert.True(Host.RunUntil(() => AppGameData.mInfoUser.slot == 2, 30));
 			Assert.Equal(100 - 30, UserData.gem);
+			Assert.True(panel.enabled);
 
 			// Draws: normal for meat, premium for gems; each shows the weapon drawn.
 			WeaponRandomPop draw = Host.Field<WeaponRandomPop>(panel, "mRandomPop");
