@@ -58,7 +58,7 @@ public class SettingTogleButton : MonoBehaviour
 		{
 		case "BGMSound"		: SoundManager.GetInstance().BGMSetMute(!isOn); 	break;
 		case "EtcSound"  	: SoundManager.GetInstance().EtcSetMute(!isOn);	 	break;
-		case "PushNotice"  	: SOLVITIX.TapjoyMgr.Instance.SetEnablePush(false);  	break;
+		case "PushNotice"  	: SOLVITIX.TapjoyMgr.Instance.SetEnablePush(true);  	break;
 		case "AxeMessage"  	:  	break;		
 		}
 	}

@@ -335,7 +335,7 @@ public class TapjoyMgr : MonoBehaviour
 		// Nothing is tracked without a product ID. The price is always reported in KRW.
 		if(string.IsNullOrEmpty(_productID))		return;
 
-		Tapjoy.TrackPurchase(_productName, "KRW", _price, _campaignId);
+		Tapjoy.TrackPurchase(_productID, "KRW", _price, _campaignId);
 	}
 
 	/// <summary>
@@ -356,7 +356,7 @@ public class TapjoyMgr : MonoBehaviour
 	{
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			Tapjoy.SetPushNotificationDisabled(_enable);
+			Tapjoy.SetPushNotificationDisabled(!_enable);
 		}
 	}
 	#endregion

@@ -33,9 +33,9 @@ namespace TapjoyUnity
 		public static void AwardCurrency(int _amount) { OnAwardCurrencyResponseFailure?.Invoke("No currency to award"); }
 		public static void SetPushNotificationDisabled(bool _disabled) { PushNotificationDisabled = _disabled; }
 
-		public static void TrackPurchase(string _productName, string _currency, double _price, string _campaignId)
+		public static void TrackPurchase(string _productId, string _currency, double _price, string _campaignId)
 		{
-			Tracked.Add("purchase " + _productName + " " + _price + " " + _currency);
+			Tracked.Add("purchase " + _productId + " " + _price + " " + _currency);
 		}
 
 		public static void TrackEvent(string _category, string _name, long _value)
