@@ -21,13 +21,16 @@ public class BoosterButton : MonoBehaviour
         }
         set
         {
-            // Hiding happens only once the count reaches zero; a later positive count does not
-            // show the group again.
+            // The count group shows only while the count is above zero.
             mCnt = value;
             mNumL.text =  string.Empty + value;
             if( value <= 0 )
             {
                 mGroupCount.SetActive(false);
+            }
+            else
+            {
+                mGroupCount.SetActive(true);
             }
         }
     }

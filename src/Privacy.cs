@@ -33,6 +33,6 @@ public class Privacy : MonoBehaviour
 
     void CloseWebView()
     {
-        Destroy(mWebViewObject);
+        Destroy(mWebViewObject.gameObject);
     }
 }

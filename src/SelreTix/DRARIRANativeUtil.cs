@@ -301,7 +301,10 @@ namespace SelreTix
 
         public static void RegisterForNotification(string _senderID)
         {
-            mPlugin.CallStatic("RegisterForGCM", new object[] { _senderID });            
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                mPlugin.CallStatic("RegisterForGCM", new object[] { _senderID });
+            }
         }
 
         public void OnResultForGCM(string _regID)
