@@ -75,10 +75,10 @@ public class GameRankItem : cUIScrollListBase
         {
             rank = value;
             lRank.text = string.Empty;
-            // The sprite is hidden for ranks above 3 but is never re-enabled here, so a recycled
-            // item that later gets a top-three rank keeps it hidden.
+            // A recycled item may have hidden the sprite for a rank above 3.
             if (rank <= 3)
             {
+                sRank.gameObject.SetActive(true);
                 sRank.spriteName = "ranking_medal0" + rank;
             }
             else

@@ -94,15 +94,13 @@ public class HelpFriend : MonoBehaviour
 	{
 		Transform tr = mUIGrid.transform;
 		int listCount = tr.childCount;
-		int minIdx = 0, maxIdx = 0;
+		int minIdx = int.MaxValue, maxIdx = 0;
 		// 현재 활성화된 게임 도움 아이템만 검사
 		for( int i = 0; i < listCount; ++i ) {
 			GameHelpItem item = tr.GetChild(i).GetComponent<GameHelpItem>();
 			
 			if( !item.gameObject.activeSelf ) continue;
 
-			// minIdx starts at 0, so it stays 0 unless an index is negative; the range effectively
-			// runs from 0 to the largest visible index.
 			if( item.IDX <= minIdx ) minIdx = item.IDX;
 			if( item.IDX >= maxIdx ) maxIdx = item.IDX;
 		}
@@ -116,7 +114,7 @@ public class HelpFriend : MonoBehaviour
 		if( maxIdx >= mList.Count-1 ) maxIdx = mList.Count-1;
 		
 		// 사용안하는 텍스쳐는 메모리에서 내림.
-		for( int i = 0; i < mPictures.Count; ++i ) {
+		foreach( int i in new List<int>(mPictures.Keys) ) {
 			if( i < minIdx || i > maxIdx ) {
 				if( mPictures.ContainsKey(i) ) {
 					Destroy( mPictures[i] );

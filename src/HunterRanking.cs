@@ -119,7 +119,7 @@ public class HunterRanking : MonoBehaviour
 		Transform tr = mUIGrid.transform;
 		int len = tr.childCount;
 
-		int min = 0;
+		int min = int.MaxValue;
 		int max = 0;
 
 		for(int i=0;i<len;i++)
@@ -150,7 +150,7 @@ public class HunterRanking : MonoBehaviour
 			max = mList.Count -1;
 			
 
-		for(int i=0;i<mPictures.Count; i++)
+		foreach(int i in new List<int>(mPictures.Keys))
 		{
 			if(i< min || i> max)
 			{

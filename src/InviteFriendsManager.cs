@@ -103,10 +103,11 @@ public class InviteFriendsManager : MonoBehaviour
 		// Picture materials above the removed row shift down by one so keys keep matching list
 		// indices.
 		int start = _item.Index;
+		if( mPictures.ContainsKey(start) ) Destroy( mPictures[start] );
 		
-		// The shift assumes keys 0 to max-1 are all present; the window in LoadPic drops low keys,
-		// so a missing key here throws.
-		int max = mPictures.Count;
+		// The keys run from LoadPic's window start to max-1.
+		int max = 0;
+		foreach( int key in mPictures.Keys ) max = Mathf.Max( max, key + 1 );
 		for( int i = start; i < max-1; ++i ) {
 			mPictures[i] = mPictures[i+1];
 		}
@@ -130,7 +131,7 @@ public class InviteFriendsManager : MonoBehaviour
 	{
 		Transform tr = mUIGrid.transform;
 		int listCount = tr.childCount;
-		int minIdx = 0, maxIdx = 0;
+		int minIdx = int.MaxValue, maxIdx = 0;
 		
 		for( int i = 0; i < listCount; ++i ) {
 			InviteFriendsListItem item = tr.GetChild(i).GetComponent<InviteFriendsListItem>();
@@ -148,9 +149,8 @@ public class InviteFriendsManager : MonoBehaviour
 		maxIdx += 10;
 		if( maxIdx >= mList.Count-1 ) maxIdx = mList.Count-1;
 		
-		// Materials outside the window are destroyed; looping only up to Count can miss higher
-		// keys.
-		for( int i = 0; i < mPictures.Count; ++i ) {
+		// Materials outside the window are destroyed.
+		foreach( int i in new List<int>(mPictures.Keys) ) {
 			if( i < minIdx || i > maxIdx ) {
 				if(mPictures.ContainsKey(i)) {	
 				Destroy( mPictures[i] );

@@ -196,7 +196,13 @@ public class MessageBoxManager : MonoBehaviour
     public void DeleteItem(UIListItem _item)
     {
         int itemIndex = _item.Index;
-        int itemCount = mPictures.Count;
+        if (mPictures.ContainsKey(itemIndex))
+            Destroy(mPictures[itemIndex]);
+
+        // The keys run from LoadPic's window start to itemCount - 1.
+        int itemCount = 0;
+        foreach (int key in mPictures.Keys)
+            itemCount = Mathf.Max(itemCount, key + 1);
 
         for (int i = itemIndex; i < itemCount - 1; ++i)
         {
@@ -230,7 +236,7 @@ public class MessageBoxManager : MonoBehaviour
     {
         Transform trGrid = mUIGrid.transform;
         int trGridChildCount = trGrid.childCount;
-        int intStart = 0;
+        int intStart = int.MaxValue;
         int intEnd = 0;
         for (int i = 0; i < trGridChildCount; ++i)
         {
@@ -253,7 +259,7 @@ public class MessageBoxManager : MonoBehaviour
         if (intEnd >= mList.Count - 1)
             intEnd = mList.Count - 1;
 
-        for (int i = 0; i < mPictures.Count; ++i)
+        foreach (int i in new List<int>(mPictures.Keys))
         {
             if (i < intStart || i > intEnd)
             {

@@ -123,6 +123,7 @@ public class MessageItem : cUIScrollListBase
             {
                 mUserName.text = _data.from;
             }   
+            mPicture.mainTexture = _parent.GetTexture(_idx);
         }
         else
         {

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +38,63 @@ public class FriendTests
 			Host.Tap(Engine.FindAll<MonsterButton>().Single(b => b.IDX == 1), "ClickMonster");
 			Assert.True(game.RunTo("Ranking"));
 			Assert.Equal(new[] { "Theo" }, Rows<GameRankItem>("mUIGrid", Host.Find<HunterRanking>()).Select(r => r.lName.text));
+		}
+	}
+
+	/// <summary>The list indices that hold a picture material, in order.</summary>
+	static int[] Pictures(Component _screen)
+	{
+		return Host.Field<Dictionary<int, Material>>(_screen, "mPictures").Keys.OrderBy(k => k).ToArray();
+	}
+
+	[Fact]
+	public void LongListsKeepPicturesTenRowsAroundTheRowsShownAsTheyScrollAndShrink()
+	{
+		using (Session game = new Session())
+		{
+			string account = Path.GetTempFileName();
+			File.WriteAllText(account, "{\"id\":\"fb-1001\",\"token\":\"fb-token-1001\",\"invitable_friends\":[" + string.Join(",",
+				Enumerable.Range(0, 30).Select(i => "{\"id\":\"fb-3" + i + "\",\"name\":\"F" + i + "\",\"picture\":{\"data\":{\"url\":\"/picture/fb-3" + i + "\"}}}")) + "]}");
+			Environment.SetEnvironmentVariable("FACEBOOK_GRAPH", account);
+			for (int i = 0; i < 30; i++)
+				game.Server.User("fb-1001")["inbox"].AsArray().Add(new JsonObject { ["id"] = "m" + i, ["from_user_id"] = "fb-1002", ["category"] = "gift",
+					["from"] = "Mina", ["type"] = "coin", ["value"] = 10, ["remain_time"] = 86400, ["reg_at"] = 0, ["is_get"] = false });
+			Assert.True(game.Start());
+			List<InfoFriend> friends = Enumerable.Range(1, 30).Select(i => new InfoFriend { user_id = "fb-4" + i, name = "G" + i, rank = i, allow_gift = true }).ToList();
+
+			// Rows 20 to 27 shown keep pictures 10 to 29; back at the top, 0 to 17, and the rows
+			// ranked 1 to 3 show their medals again.
+			AppGameData.mRank = new List<InfoFriend>(friends);
+			Assert.True(game.Open("Ranking"));
+			HunterRanking ranking = Host.Find<HunterRanking>();
+			Host.Field<UIDraggablePanel2>(ranking, "mDragPanel").DragTo(20);
+			Assert.Equal(Enumerable.Range(10, 20), Pictures(ranking));
+			Host.Field<UIDraggablePanel2>(ranking, "mDragPanel").DragTo(0);
+			Assert.Equal(Enumerable.Range(0, 18), Pictures(ranking));
+			Assert.All(Rows<GameRankItem>("mUIGrid", ranking).Take(3), r => Assert.True(r.sRank.gameObject.activeSelf));
+
+			AppGameData.mGameFriends = new List<InfoFriend>(friends);
+			Assert.True(game.Open("HelpFriends"));
+			Host.Field<UIDraggablePanel2>(Host.Find<HelpFriend>(), "mDragPanel").DragTo(20);
+			Assert.Equal(Enumerable.Range(10, 20), Pictures(Host.Find<HelpFriend>()));
+
+			// Taking row 20 away: the pictures above it move down one.
+			Assert.True(game.FromMap("InviteButton", "Invite"));
+			InviteFriendsManager invite = Host.Find<InviteFriendsManager>();
+			Host.Field<UIDraggablePanel2>(invite, "mDragPanel").DragTo(20);
+			Assert.Equal(Enumerable.Range(10, 20), Pictures(invite));
+			Host.Tap(Rows<InviteFriendsListItem>("mUIGrid", invite).Single(r => r.ListItem.Index == 20), "InviteButton");
+			game.ClickPopup();
+			Assert.True(Host.RunUntil(() => UserData.meat == 9000, 30));
+			Assert.Equal(Enumerable.Range(10, 19), Pictures(invite));
+
+			Assert.True(game.FromMap("MessageButton", "MessageBox"));
+			MessageBoxManager box = Host.Find<MessageBoxManager>();
+			box.mDragPanel.DragTo(20);
+			Assert.Equal(Enumerable.Range(10, 22), Pictures(box));
+			Host.Tap(Rows<MessageItem>("mUIGrid", box).Single(r => r.ListItem.Index == 20), "ClickOK");
+			Assert.True(Host.RunUntil(() => UserData.meat == 9010, 30));
+			Assert.Equal(Enumerable.Range(10, 21), Pictures(box));
 		}
 	}
 

@@ -1,7 +1,8 @@
 // Stand-in for NGUI's recycling list panel. It uses the game's UIListItem, so the game's project
 // compiles this file into the game's own assembly, as Unity compiles plug-in scripts with the game.
 // Init makes the visible rows from Template under Grid and binds each to an entry through the
-// callback; removing an entry binds the rows after it to the following entries.
+// callback; removing an entry binds the rows after it to the following entries. DragTo is the host's
+// drag: the rows move on to other entries, and the drag's end is reported.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,6 +63,17 @@ public class UIDraggablePanel2 : MonoBehaviour
 				mItems[i].Target.SetActive(false);
 			}
 		}
+	}
+
+	public void DragTo(int _first)
+	{
+		_first = Math.Max(0, Math.Min(_first, ItemCount - mItems.Count));
+		for (int i = 0; i < mItems.Count; i++)
+		{
+			mItems[i].SetIndex(_first + i);
+			mCallback(mItems[i], _first + i);
+		}
+		if (onDragFinished != null) onDragFinished();
 	}
 
 	public void RemoveAll()
