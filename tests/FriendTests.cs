@@ -67,16 +67,18 @@ public class FriendTests
 			AppGameData.mRank = new List<InfoFriend>(friends);
 			Assert.True(game.Open("Ranking"));
 			HunterRanking ranking = Host.Find<HunterRanking>();
-			Host.Field<UIDraggablePanel2>(ranking, "mDragPanel").DragTo(20);
+			UIDraggablePanel2 panel = Host.Field<UIDraggablePanel2>(ranking, "mDragPanel");
+			panel.DragTo(20);
 			Assert.Equal(Enumerable.Range(10, 20), Pictures(ranking));
-			Host.Field<UIDraggablePanel2>(ranking, "mDragPanel").DragTo(0);
+			panel.DragTo(0);
 			Assert.Equal(Enumerable.Range(0, 18), Pictures(ranking));
 			Assert.All(Rows<GameRankItem>("mUIGrid", ranking).Take(3), r => Assert.True(r.sRank.gameObject.activeSelf));
 
 			AppGameData.mGameFriends = new List<InfoFriend>(friends);
 			Assert.True(game.Open("HelpFriends"));
-			Host.Field<UIDraggablePanel2>(Host.Find<HelpFriend>(), "mDragPanel").DragTo(20);
-			Assert.Equal(Enumerable.Range(10, 20), Pictures(Host.Find<HelpFriend>()));
+			HelpFriend help = Host.Find<HelpFriend>();
+			Host.Field<UIDraggablePanel2>(help, "mDragPanel").DragTo(20);
+			Assert.Equal(Enumerable.Range(10, 20), Pictures(help));
 
 			// Taking row 20 away: the pictures above it move down one.
 			Assert.True(game.FromMap("InviteButton", "Invite"));
