@@ -47,9 +47,9 @@ public class InputController : MonoBehaviour
 		{
 			return;
 		}
-		// Tutorial states above 2 block input and drop any pending swaps; states 1 and 2 allow
-		// swipes but not the Escape pause.
-		if ((int)this.stoneManager.mTutoState > 2)
+		// Tutorial states past WAIT_FOR_DRAG block input and drop any pending swaps; START and
+		// WAIT_FOR_DRAG allow swipes but not the Escape pause.
+		if (this.stoneManager.mTutoState > StoneManager.eTUTORIAL_STATE.WAIT_FOR_DRAG)
 		{
 			if (this.swapStoneList.Count > 0)
 			{
@@ -58,7 +58,7 @@ public class InputController : MonoBehaviour
 			return;
 		}
 		this.MobileControl();
-		if ((int)this.stoneManager.mTutoState > 0)
+		if (this.stoneManager.mTutoState > StoneManager.eTUTORIAL_STATE.NONE)
 		{
 			return;
 		}
@@ -87,38 +87,38 @@ public class InputController : MonoBehaviour
 		{
 			Vector2 start = this.dragStartList[0];
 			Vector2 end = glPosition;
-			InputController.DRAG_DIR gtDri = this.GetDrgDri(start, end);
-			if (gtDri == InputController.DRAG_DIR.IGNORE)
+			InputController.DRAG_DIR dragDir = this.GetDragDir(start, end);
+			if (dragDir == InputController.DRAG_DIR.IGNORE)
 			{
 				this.selectStone[0].Deselect();
 				this.selectStone.Remove(0);
 				return;
 			}
-			Stone stone2 = this.selectStone[0];
+			Stone selected = this.selectStone[0];
 			// The neighbour may be null at the board edge; SelectStone with null then deselects
 			// the first stone.
-			Stone adjoinStone = this.stoneManager.GetAdjoinStone(stone2, this.ToStoneDir(gtDri));
+			Stone adjoinStone = this.stoneManager.GetAdjoinStone(selected, this.ToStoneDir(dragDir));
 			this.SelectStone(adjoinStone, 0);
 		}
 	}
 
-	private InputController.DRAG_DIR GetDrgDri(Vector2 start, Vector2 end)
+	private InputController.DRAG_DIR GetDragDir(Vector2 start, Vector2 end)
 	{
 		Vector2 value = end - start;
-		float num = Vector2.Distance(Vector2.zero, value);
+		float distance = Vector2.Distance(Vector2.zero, value);
 		// Movements of 1 pixel or less and exact diagonals give IGNORE, so a plain tap does not
 		// swap.
-		if (num <= 1f)
+		if (distance <= 1f)
 		{
 			return InputController.DRAG_DIR.IGNORE;
 		}
-		float num2 = Mathf.Abs(value.x);
-		float num3 = Mathf.Abs(value.y);
-		if (num2 == num3)
+		float absX = Mathf.Abs(value.x);
+		float absY = Mathf.Abs(value.y);
+		if (absX == absY)
 		{
 			return InputController.DRAG_DIR.IGNORE;
 		}
-		if (num2 > num3)
+		if (absX > absY)
 		{
 			if (value.x > 0f)
 			{
@@ -149,7 +149,7 @@ public class InputController : MonoBehaviour
 		case InputController.DRAG_DIR.RIGHT:
 			return STONE_DIR.RIGHT;
 		default:
-			// Unreachable for inputs filtered by GetDrgDri, since IGNORE is handled before
+			// Unreachable for inputs filtered by GetDragDir, since IGNORE is handled before
 			// conversion.
 			return STONE_DIR.DOWN;
 		}
@@ -171,22 +171,22 @@ public class InputController : MonoBehaviour
 	{
 		if (this.selectStone.ContainsKey(fingerId))
 		{
-			Stone stone2 = this.selectStone[fingerId];
-			if (stone2 != null)
+			Stone selected = this.selectStone[fingerId];
+			if (selected != null)
 			{
 				if (stone != null)
 				{
 					// A second, adjoining stone completes a swap; a non-adjoining stone replaces
 					// the selection below.
-					if (stone.IsAdjoin(stone2.GetPosition()))
+					if (stone.IsAdjoin(selected.GetPosition()))
 					{
-						this.CmdSwap(stone, stone2);
+						this.CmdSwap(stone, selected);
 						return;
 					}
 				}
 				else
 				{
-					stone2.Deselect();
+					selected.Deselect();
 				}
 			}
 		}
@@ -205,27 +205,25 @@ public class InputController : MonoBehaviour
 
 	public void CmdSwap(Stone a, Stone b)
 	{
-		Stone[] array = new Stone[]
+		Stone[] pair = new Stone[]
 		{
 			a,
 			b
 		};
-		int num = 0;
-		Stone[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		int count = 0;
+		foreach (Stone stone in pair)
 		{
-			Stone stone = array2[i];
 			if (stone != null)
 			{
 				stone.Deselect();
-				num++;
+				count++;
 			}
 		}
 		// Queued only for a real pair, or for a lone special stone in slot a; a lone stone in slot
 		// b is dropped.
-		if (num >= 2 || (num == 1 && a.IsSpecial()))
+		if (count >= 2 || (count == 1 && a.IsSpecial()))
 		{
-			this.swapStoneList.Add(array);
+			this.swapStoneList.Add(pair);
 		}
 	}
 
