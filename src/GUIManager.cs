@@ -216,7 +216,7 @@ public class GUIManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Time and fever do not run down while the tutorial is active.
-        if (stoneManager.mTutoState > 0)
+        if (stoneManager.mTutoState > StoneManager.eTUTORIAL_STATE.NONE)
             return;
 
 		// Timeゲージ

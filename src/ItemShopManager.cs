@@ -221,8 +221,8 @@ public class ItemShopManager : MonoBehaviour
         lFruitLevel.text = lvValue.ToString();
         lFruitDamage.text = UserData.FruitDamage.ToString("#,###");
         lFruitMeat.text = UserData.FruitUpgrade.ToString("#,###");
-        // The level is shown out of a fixed 50, e.g. "(12/50)".
-        lFruitState.text = string.Format("({0}/50)", lvValue);
+        // The level is shown out of the highest level, e.g. "(12/50)".
+        lFruitState.text = string.Format("({0}/{1})", lvValue, AppGameData.MAX_FRUIT_LEVEL);
 
         if (Tutorial.CURR_STATE == Tutorial.eSTATE.FRUIT)
 		{

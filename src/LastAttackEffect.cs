@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class LastAttackEffect : MonoBehaviour {
 	public delegate void ActionFunction();
-	const float fade_int_speed = 1f;
+	const float fade_in_speed = 1f;
 	const float fade_out_speed = 1f;
 	const float fade_time = 0.3f;
 	const float show_time = 1f;
@@ -10,7 +10,7 @@ public class LastAttackEffect : MonoBehaviour {
 	/// <summary>
 	/// Alpha rises or falls by the full 0.4 over fade_time (0.3 s).
 	/// </summary>
-	const float alpha_speed = blank_alpha / 0.3f;
+	const float alpha_speed = blank_alpha / fade_time;
 	public UISprite blank;
 	public GameObject last;
 	public GameObject pang;

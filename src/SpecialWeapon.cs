@@ -92,15 +92,11 @@ public class SpecialWeapon : MonoBehaviour {
 	}
 
 
-	/// <summary>
-	/// The charge count matches SpecialWeapons.TUTORIAL_LIFE and MAX_LIFE, so changes need to be
-	/// made in both places.
-	/// </summary>
 	void Start () {
 		if( Tutorial.CURR_STATE == Tutorial.eSTATE.WEAPON ) {
-			Life = 6;
+			Life = SpecialWeapons.TUTORIAL_LIFE;
 		}else{
-			Life = 20;
+			Life = SpecialWeapons.MAX_LIFE;
 		}
 		enabled = false;
 		RandomSymbol();
@@ -174,9 +170,9 @@ public class SpecialWeapon : MonoBehaviour {
 		transform.localEulerAngles = Vector3.zero;
 		transform.localPosition = Vector3.zero;
 		if( Tutorial.CURR_STATE == Tutorial.eSTATE.WEAPON ) {
-			Life = 6;
+			Life = SpecialWeapons.TUTORIAL_LIFE;
 		}else{
-			Life = 20;
+			Life = SpecialWeapons.MAX_LIFE;
 		}
 	}
 
@@ -187,7 +183,7 @@ public class SpecialWeapon : MonoBehaviour {
 		}else{
 			// Random.Range with ints excludes the upper bound, so the result is one of symbols 0
 			// to 5.
-			symbol = (Stone.SYMBOL)Random.Range(0, 6);
+			symbol = (Stone.SYMBOL)Random.Range(0, Stone.SYMBOL_CNT);
 		}
 
 		return symbol;
@@ -228,8 +224,6 @@ public class SpecialWeapon : MonoBehaviour {
 	//스페셜 웨폰 셋팅 타겟노드에 위치시킨다.
 	public void SetIndex(int index){
 		this.index = index;
-		Vector3 position = transform.localPosition;
-		position.x = SpecialWeapons.X_POSITION[index];
 		NoneActiveForm();
 		Move(index);
 	}

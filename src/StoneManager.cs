@@ -1359,7 +1359,7 @@ public class StoneManager : MonoBehaviour {
 		Position starPos = star.GetPosition();
 
 		// Picks one of the six plain symbols at random; every stone of that symbol is removed.
-		Stone.SYMBOL type = (Stone.SYMBOL)UnityEngine.Random.Range(0, 6);
+		Stone.SYMBOL type = (Stone.SYMBOL)UnityEngine.Random.Range(0, Stone.SYMBOL_CNT);
 
 		if (checkList[starPos.X, starPos.Y])
 		{
@@ -1860,8 +1860,8 @@ public class StoneManager : MonoBehaviour {
 			temp.stone = b;
 			moveList.Add(b.GetHashCode().ToString(), temp);
 
-			a.Move(posB, true, 0.1f);
-			b.Move(posA, false, 0.1f);
+			a.Move(posB, true, Stone.move_sec);
+			b.Move(posA, false, Stone.move_sec);
 
 			stones[posB.X][posB.Y] = a;
 			stones[posA.X][posA.Y] = b;
@@ -2184,7 +2184,7 @@ public class StoneManager : MonoBehaviour {
 	private bool SetNoMathStone(Position position, Stone stone)
 	{
 		List<Stone.SYMBOL> symbols = new List<Stone.SYMBOL>();
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Stone.SYMBOL_CNT; i++)
 		{			
 			Stone.SYMBOL symbol = (Stone.SYMBOL)i;
 			symbols.Add(symbol);		

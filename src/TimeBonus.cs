@@ -35,9 +35,8 @@ public class TimeBonus : MonoBehaviour
         {
             case TimeBonus.STATE.SHOW:
             {
-                // The literal 0.5 matches SHOW_TIME; the timer is reset so the fade below starts
-                // from full alpha.
-                if ((double)this.timeCheck >= 0.5)
+                // The timer is reset so the fade below starts from full alpha.
+                if (this.timeCheck >= SHOW_TIME)
                 {
                     base.enabled = false;
                     this.timeCheck = 0f;
@@ -50,8 +49,8 @@ public class TimeBonus : MonoBehaviour
             {
                 // Linear fade: at timeCheck 0.25 the alpha is 0.5, and it reaches 0 at 0.5
                 // seconds.
-                this.label.alpha = 1f - this.timeCheck / 0.5f;
-                if ((double)this.timeCheck >= 0.5)
+                this.label.alpha = 1f - this.timeCheck / HIDING_TIME;
+                if (this.timeCheck >= HIDING_TIME)
                 {
                     base.enabled = false;
                     this.Hide();

@@ -195,7 +195,7 @@ public class Tutorial : MonoBehaviour
 		get 
 		{
 			// This relies on COMPLETE being the last enum value.
-			if ((int)SAVE_STATE < (int)eSTATE.COMPLETE) 
+			if (SAVE_STATE < eSTATE.COMPLETE) 
 			{
 				return false;
 			}

@@ -74,9 +74,9 @@ public class Weapon : MonoBehaviour
 
 	private Vector3 ComputePosition(float time)
 	{
-		// Distance along the unit direction is 200t + 500t², meaning a start speed of 200 and an
-		// acceleration of 1000 (the constants); at t = 0.5 it is 225 units.
-		float d = 200f * time + 500f * time * time;
+		// Distance along the unit direction is 200t + 500t², for a start speed of 200 and an
+		// acceleration of 1000; at t = 0.5 it is 225 units.
+		float d = first_speed * time + acc_speed / 2f * time * time;
 		return this.startPosition + this.distanceVec * d;
 	}
 
