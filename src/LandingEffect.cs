@@ -30,7 +30,7 @@ public class LandingEffect : MonoBehaviour {
     public static void Make( Vector3 localPosition, Transform parent)
     {
         GameObject ga = Resources.Load("Prefabs/Game/LandingEffect") as GameObject;
-        Transform t = ((GameObject) Instantiate(ga)).transform;
+        Transform t = Instantiate(ga).transform;
         t.parent = parent;
         t.localScale = Vector3.one;
         t.localPosition = localPosition;

@@ -46,7 +46,7 @@ public class MeatEffect : MonoBehaviour {
 
 	public static MeatEffect MakeMeat(Transform parent, Vector3 position){
 		GameObject prefab = Resources.Load<GameObject>("Prefabs/Game/Meat");
-		Transform tr = (Instantiate(prefab) as GameObject).transform;
+		Transform tr = Instantiate(prefab).transform;
 		tr.parent = parent;
 		tr.localScale = Vector3.one;
 		tr.localPosition = position;

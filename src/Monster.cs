@@ -79,7 +79,7 @@ public class Monster : MonoBehaviour
 		sound.Play();
 
 		GameObject prefab = Resources.Load("Prefabs/Game/DamageEffect") as GameObject;
-		Transform tr = (Instantiate(prefab) as GameObject).transform;
+		Transform tr = Instantiate(prefab).transform;
 		tr.parent = transform;
 		tr.localScale = Vector3.one;
 		tr.localPosition = Vector3.up * 100f;

@@ -57,7 +57,7 @@ public class StoneMissile : MonoBehaviour {
 
 	public static StoneMissile MakeMissile(Transform parent, Position start, Position end){
 		GameObject prefab = Resources.Load( "Prefabs/Game/StoneMissile" ) as GameObject;
-		Transform tr = (Instantiate( prefab ) as GameObject).transform;
+		Transform tr = Instantiate( prefab ).transform;
 		tr.parent = parent;
 		tr.localScale = Vector3.one;
 		StoneMissile missile = tr.GetComponent<StoneMissile>();

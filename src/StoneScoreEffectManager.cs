@@ -16,7 +16,7 @@ public class StoneScoreEffectManager : MonoBehaviour {
 	
 	public void ShowCrossEffect(Position position){
 		GameObject prefab = Resources.Load( "Prefabs/Game/Lightning" ) as GameObject;
-		Transform tr = (Instantiate( prefab ) as GameObject).transform;
+		Transform tr = Instantiate( prefab ).transform;
 		tr.parent = this.transform;
 		tr.localScale = Vector3.one;
 		// SendMessage reaches CrossEffect.SetPosition on the Lightning prefab.
@@ -24,7 +24,7 @@ public class StoneScoreEffectManager : MonoBehaviour {
 	}
 	
 	private void ShowLabelEffect(int score, Vector3 position){
-		GameObject go = Instantiate( pfStoneScore ) as GameObject;
+		GameObject go = Instantiate( pfStoneScore );
 		go.transform.parent = this.transform;
 		go.transform.localPosition = position;
 		go.transform.localScale = Vector3.one;
@@ -35,7 +35,7 @@ public class StoneScoreEffectManager : MonoBehaviour {
 	}
 	
 	private void ShowExplosionEffect(Vector3 localPosition){
-		GameObject go = Instantiate( pfExplosion ) as GameObject;
+		GameObject go = Instantiate( pfExplosion );
 		go.transform.parent = this.transform;
 		go.transform.localPosition = localPosition;
 		go.transform.localScale = Vector3.one;

@@ -25,7 +25,7 @@ public class TimeLimitEffect : MonoBehaviour
 			this.label.text = string.Format("{0:00}", value);
 			// Once the time drops below 33, the label switches to white with an outline; nothing
 			// here switches it back.
-			if ((double)this.timeLimit < 33.0)
+			if (this.timeLimit < 33f)
 			{
 				this.label.color = Color.white;
 				this.label.effectStyle = UILabel.Effect.Outline;

@@ -42,10 +42,9 @@ public class ToggleButton : MonoBehaviour
         this.mSprite.spriteName = "btn_on";
         this.isOn = true;
         PlayerPrefs.SetInt(this.optionName, 1);
-        string optionName;
         // Only "BGMSound" and "EtcSound" drive muting; any other option name is just stored and
         // shown.
-        switch (optionName = this.optionName)
+        switch (this.optionName)
         {
             case "BGMSound":
                 {
@@ -66,8 +65,7 @@ public class ToggleButton : MonoBehaviour
         this.mSprite.spriteName = "btn_off";
         this.isOn = false;
         PlayerPrefs.SetInt(this.optionName, 0);
-        string optionName;
-        switch (optionName = this.optionName)
+        switch (this.optionName)
         {
             case "BGMSound":
                 {

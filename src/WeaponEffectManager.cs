@@ -4,7 +4,7 @@ public class WeaponEffectManager : MonoBehaviour {
 
 	public void Attack(Vector3 position){
 		GameObject prefab = Resources.Load( "Prefabs/Game/Weapon" ) as GameObject;
-		Transform tr = (Instantiate( prefab ) as GameObject).transform;
+		Transform tr = Instantiate( prefab ).transform;
 		tr.parent = transform;
 		tr.localScale = Vector3.one;
 		tr.localPosition = position;
