@@ -13,11 +13,11 @@ public class CloudManager : MonoBehaviour {
 	public float makeTermSec = 5.0f;
 	private float timeCheck = 0.0f;
 
-	private float[] heightSampe = new float[] { -80.0f, -104.0f, -134.0f, -164.0f, -190.0f };
+	private float[] heightSample = new float[] { -80.0f, -104.0f, -134.0f, -164.0f, -190.0f };
 
-	#endregion // members variables
+	#endregion // member variables
 
-	#region member variables
+	#region member functions
 
 	void Start () {
 		int count = transform.childCount;
@@ -38,14 +38,14 @@ public class CloudManager : MonoBehaviour {
 	}
 
 	private void MakeCloud() {
-		Transform sprite = ((GameObject)GameObject.Instantiate(pfCloud)).transform;
+		Transform sprite = GameObject.Instantiate(pfCloud).transform;
 		sprite.parent = transform;
 		sprite.localScale = Vector3.one * UnityEngine.Random.Range(0.7f, 1f);
 		// Height is one of five fixed rows plus up to 20 units either way, e.g. -104 gives -124 to
 		// -84 above startPosition.
-		sprite.localPosition = startPosition + Vector3.up * (heightSampe[UnityEngine.Random.Range(0, heightSampe.Length)] + UnityEngine.Random.Range(-20.0f, 20.0f));
+		sprite.localPosition = startPosition + Vector3.up * (heightSample[UnityEngine.Random.Range(0, heightSample.Length)] + UnityEngine.Random.Range(-20.0f, 20.0f));
 		sprite.SendMessage("Init");
 	}
 
-	#endregion // members variables
+	#endregion // member functions
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 public class FeverFlower : MonoBehaviour {
     enum STATE { Idle, Show, Hide, Bloom }
     private const float bloom_sec = 0.5f;
-    private const float none_fade_oute_time = 0.4f;
+    private const float none_fade_out_time = 0.4f;
     public UISprite sprite;
     private Vector3 destination;
     private Vector3 startPosition;
@@ -18,7 +18,7 @@ public class FeverFlower : MonoBehaviour {
     /// <summary>
     /// Fading takes the last 0.1 s of the bloom, so alpha drops by 10 per second.
     /// </summary>
-    private float alphaSpeed = 1 / (bloom_sec - none_fade_oute_time);
+    private float alphaSpeed = 1 / (bloom_sec - none_fade_out_time);
     private STATE state;
     private Animator animator;
 
@@ -45,9 +45,9 @@ public class FeverFlower : MonoBehaviour {
         {
             timeCheck += Time.deltaTime;
             // Alpha stays at 1 for the first 0.4 s, then reaches 0 at 0.5 s.
-            if(timeCheck >= none_fade_oute_time)
+            if(timeCheck >= none_fade_out_time)
             {
-                sprite.alpha = 1 - ( ( timeCheck - none_fade_oute_time ) * alphaSpeed );
+                sprite.alpha = 1 - ( ( timeCheck - none_fade_out_time ) * alphaSpeed );
             }
 
             this.transform.localPosition += moveVec * Time.deltaTime;

@@ -30,7 +30,7 @@ public class HunterRanking : MonoBehaviour
 
 	#endregion
 
-	#region [Mono Bihavior]
+	#region [MonoBehaviour]
 
 	void Awake()
 	{

@@ -320,7 +320,7 @@ public class LoadManager : MonoBehaviour
 	/// Guest start: resets boosters and user data without any server call and goes straight to the
 	/// game.
 	/// </summary>
-	void GameStar()
+	void GameStart()
 	{
 		Booster data = new Booster(false);
 		UserData.SetData("BOOSTER", data);
@@ -330,7 +330,6 @@ public class LoadManager : MonoBehaviour
 		AppGameData.mInfoUser.fruits = 1;
 		AppGameData.mInfoWeaponFriend = new InfoWeaponFriend();
 		SceneMgr.Clear();
-		GameData.EquipSpWeaponData weaponData = new GameData.EquipSpWeaponData();
 		UserData.SetData("EquipSpWeaponData", null);
 		SceneManager.LoadScene("Game");
 	}
@@ -352,6 +351,6 @@ public class LoadManager : MonoBehaviour
 	void ClickGuest()
 	{
 		AppGameData.GUEST_LOGIN = true;
-		GameStar();
+		GameStart();
 	}
 }

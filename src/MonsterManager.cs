@@ -58,11 +58,11 @@ public class MonsterManager : MonoBehaviour {
 		// Only the current monster's death spawns a replacement, so chain victims that die later
 		// do not spawn extras.
 		if(CurrentMonster == mon){
-			SpwanMonster();
+			SpawnMonster();
 		}
 	}
 
-	private void SpwanMonster(){
+	private void SpawnMonster(){
 		CurrentMonster = CreateMonster();
 		CurrentMonster.Apear();
 	}
@@ -74,7 +74,7 @@ public class MonsterManager : MonoBehaviour {
 		MonData data = MonData.Next();
 		if(data == null)
 			return null;
-		Transform tr = (Instantiate( pfMonster ) as GameObject).transform;
+		Transform tr = Instantiate( pfMonster ).transform;
 		tr.parent = this.transform;
 		tr.localScale = Vector3.one;
 		tr.localPosition = monCreatePosition;

@@ -156,7 +156,7 @@ public class Popup : MonoBehaviour
         "¿Deseas enviar HACHAS como regalo de agradecimiento?",
         "No tienes suficientes GEMAS."};
 
-    static Popup mInstanace = null;
+    static Popup mInstance = null;
 
     /// <summary>
     /// Lazily loads the prefab if no instance exists. Awake also stores itself, so a Popup already
@@ -164,20 +164,20 @@ public class Popup : MonoBehaviour
     /// </summary>
     public static Popup GetInstance()
     {
-        if (mInstanace == null)
+        if (mInstance == null)
         {
             GameObject prefab = (GameObject)Resources.Load("Prefabs/Popup");
-            GameObject instObj = (GameObject)Instantiate(prefab);
+            GameObject instObj = Instantiate(prefab);
             // Placed far from the origin, likely so it stays clear of other scene content.
             instObj.transform.position = new Vector3(10000, 10000.0f, 0.0f);
-            mInstanace = instObj.GetComponent<Popup>();
+            mInstance = instObj.GetComponent<Popup>();
         }
-        return mInstanace;
+        return mInstance;
     }
 
     void Awake()
     {
-        mInstanace = this;
+        mInstance = this;
         // The loading overlay is created together with the popup and starts hidden; ShowLoading
         // creates it again only if it was destroyed.
         mLoading = (GameObject)Instantiate(Resources.Load("Prefabs/PopupLoading"));

@@ -44,18 +44,18 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     void LoadSoundOption()
     {
-        bool isBGMMute = false, isEffectMute = false;
+        bool isBGMOn = false, isEffectOn = false;
         string bgmKey = "BGMSound", effectKey = "EtcSound";
 
-        if(PlayerPrefs.HasKey(bgmKey)) isBGMMute = PlayerPrefs.GetInt(bgmKey) == 1;
-        else isBGMMute = true;
+        if(PlayerPrefs.HasKey(bgmKey)) isBGMOn = PlayerPrefs.GetInt(bgmKey) == 1;
+        else isBGMOn = true;
 
-        if(PlayerPrefs.HasKey(effectKey)) isEffectMute = PlayerPrefs.GetInt(effectKey) == 1;
-        else isEffectMute = true;
+        if(PlayerPrefs.HasKey(effectKey)) isEffectOn = PlayerPrefs.GetInt(effectKey) == 1;
+        else isEffectOn = true;
 
         
-        BGMSetMute(!isBGMMute);
-        EtcSetMute(!isEffectMute);
+        BGMSetMute(!isBGMOn);
+        EtcSetMute(!isEffectOn);
     }
 
     public void Mute()

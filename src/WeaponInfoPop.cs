@@ -133,7 +133,7 @@ public class WeaponInfoPop : MonoBehaviour {
 		WeaponInfoPopWeaponNameLabel = _data.WeaponName;
 
 		//  weapon number
-		Weapon_Number = _data.WeaponNumber_;
+		Weapon_Number = _data.WeaponNumber;
 
 		// Set last so the level label matches the weapon just loaded.
 		WeaponCurLevel = _data.WeaponCurLevel;

@@ -82,7 +82,7 @@ public class WeaponItem : MonoBehaviour {
 				for(int i=0; i<3; i++)
 				{
 					eq_weapon_st = UserData.GetEquipWeaponID(i);
-					// weapon_no must already be set, so Init assigns WeaponNumber_ before
+					// weapon_no must already be set, so Init assigns WeaponNumber before
 					// WeaponHaveItem.
 					if(!string.IsNullOrEmpty(eq_weapon_st) && eq_weapon_st == weapon_no)
 					{
@@ -111,7 +111,7 @@ public class WeaponItem : MonoBehaviour {
 	}
 
 	private string weapon_no;
-	public string WeaponNumber_
+	public string WeaponNumber
 	{
 		get{
 			return weapon_no;
@@ -130,11 +130,11 @@ public class WeaponItem : MonoBehaviour {
 		WeaponName = InfoWeaponData.GetName (_idx);
 
 		// Numbers are one-based: index 0 gives "1" and sprite "wp_1", or "wp_1s" when not owned.
-		WeaponNumber_ = string.Empty+(_idx+1);
+		WeaponNumber = string.Empty+(_idx+1);
 
 		if (UserData.IsHaveWeapon (_idx))
 		{
-			WeaponSprite = "wp_"+ WeaponNumber_;
+			WeaponSprite = "wp_"+ WeaponNumber;
 			// Owned tiles use power at the saved level; unowned ones use level 0, same as
 			// WeaponDamage.
 			WeaponCurDamage = InfoWeaponData.GetPow(_idx, UserData.GetWeaponLv(_idx)).ToString ();
@@ -143,7 +143,7 @@ public class WeaponItem : MonoBehaviour {
 		}
 		else
 		{
-			WeaponSprite = "wp_"+ WeaponNumber_ + "s";
+			WeaponSprite = "wp_"+ WeaponNumber + "s";
 			WeaponCurDamage = InfoWeaponData.GetPow(_idx, 0).ToString();
 			WeaponCurLevel = "0";
 			WeaponHaveItem = "False";

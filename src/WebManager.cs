@@ -488,8 +488,8 @@ public sealed class WebManager : MonoBehaviour {
         string type_id_str = string.Empty;
         string user_id_str = string.Empty;
         List<string> id_list = new List<string>();
-        InvitedResponse resopnse = JsonMapper.ToObject<InvitedResponse>(_json);
-        InvitedFriend[] friends = resopnse.invited_friends;
+        InvitedResponse response = JsonMapper.ToObject<InvitedResponse>(_json);
+        InvitedFriend[] friends = response.invited_friends;
         for(int j = 0; j<friends.Length; j++) {
             type_id_str = friends[j].id;
             user_id_str = PlayerPrefs.GetString(type_id_str, string.Empty);

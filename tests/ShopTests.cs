@@ -126,7 +126,7 @@ public class ShopTests
 			Assert.True(game.Start());
 			Assert.True(game.Open("WeaponShop"));
 			WeaponPanel panel = Host.Find<WeaponPanel>();
-			WeaponItem[] items = Engine.FindAll<WeaponItem>().OrderBy(i => int.Parse(i.WeaponNumber_)).ToArray();
+			WeaponItem[] items = Engine.FindAll<WeaponItem>().OrderBy(i => int.Parse(i.WeaponNumber)).ToArray();
 			Assert.Equal(20, items.Length);
 			Assert.Equal(new[] { "wp_1s", "wp_2", "wp_5", "x2" }, new[] { items[0].WeaponSprite, items[1].WeaponSprite, items[4].WeaponSprite, items[4].weaponCurL.text });
 			Assert.True(items[1].sprite_check.activeSelf);
