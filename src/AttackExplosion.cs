@@ -29,9 +29,9 @@ public class AttackExplosion : MonoBehaviour
         {
             base.enabled = false;
             this.delete = true;
-            Vector3 vector = base.transform.localPosition;
-            vector.y += 100f;
-            MeatEffect meatEffect = MeatEffect.MakeMeat(base.transform.parent, vector);
+            Vector3 position = base.transform.localPosition;
+            position.y += 100f;
+            MeatEffect meatEffect = MeatEffect.MakeMeat(base.transform.parent, position);
             meatEffect.MoveStart();
             UnityEngine.Object.Destroy(base.gameObject);
         }
@@ -39,11 +39,11 @@ public class AttackExplosion : MonoBehaviour
 
     public static void MakeExplosion(Transform parent, Vector3 position)
     {
-        GameObject original = Resources.Load("Particles/AttackExplosion") as GameObject;
-        Transform transform = UnityEngine.Object.Instantiate(original).transform;
-        transform.parent = parent;
+        GameObject prefab = Resources.Load("Particles/AttackExplosion") as GameObject;
+        Transform tr = UnityEngine.Object.Instantiate(prefab).transform;
+        tr.parent = parent;
         // The fixed local position ignores the position argument.
-        transform.localPosition = new Vector3(93f, 467f, 0f);
-        transform.localScale = new Vector3(168f, 168f, 1f);
+        tr.localPosition = new Vector3(93f, 467f, 0f);
+        tr.localScale = new Vector3(168f, 168f, 1f);
     }
 }

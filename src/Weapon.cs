@@ -82,11 +82,11 @@ public class Weapon : MonoBehaviour
 
 	private void Explosion()
 	{
-		GameObject original = Resources.Load("Particles/AttackExplosion") as GameObject;
-		Transform transform = UnityEngine.Object.Instantiate(original).transform;
-		transform.parent = base.transform.parent;
-		transform.localPosition = base.transform.localPosition + Vector3.up * 20f;
-		transform.localScale = new Vector3(168f, 168f, 1f);
+		GameObject prefab = Resources.Load("Particles/AttackExplosion") as GameObject;
+		Transform tr = UnityEngine.Object.Instantiate(prefab).transform;
+		tr.parent = base.transform.parent;
+		tr.localPosition = base.transform.localPosition + Vector3.up * 20f;
+		tr.localScale = new Vector3(168f, 168f, 1f);
 	}
 
 	public void AttackEnd()
